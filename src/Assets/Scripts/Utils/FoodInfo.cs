@@ -1,0 +1,16 @@
+public class FoodInfo
+{
+    public string FoodName { get; set; }
+    private readonly int _premiumCost;
+    private readonly int _bonusCost;
+
+    public int PremiumCost => _premiumCost;
+    public int BonusCost => _bonusCost;
+
+    public FoodInfo(string foodName, int premiumCost, int bonusCost = 0)
+    {
+        FoodName = foodName;
+        _premiumCost = premiumCost;
+        _bonusCost = bonusCost;
+    }
+}

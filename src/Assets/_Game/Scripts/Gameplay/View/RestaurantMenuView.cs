@@ -1,0 +1,7 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class RestaurantMenuView : MonoBehaviour
+{
+    public int Index { get; set; }
+}

@@ -1,0 +1,5 @@
+public interface IState {
+    void OnEnter();
+    void Tick();
+    void OnExit();
+}

@@ -1,0 +1,4 @@
+public enum LocalizationEventType {
+    ImagesLoaded,
+    StringsLoaded
+}

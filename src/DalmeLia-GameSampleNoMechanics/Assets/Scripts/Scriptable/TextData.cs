@@ -1,0 +1,10 @@
+public enum TextPositionDialogue {
+    LEFT,
+    RIGHT
+}
+
+public enum TextPositionTutorial {
+    TOP,
+    BOTTOM,
+    NONE
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class PauseButton : MonoBehaviour
+{
+    public void OpenPauseMenu()
+    {
+        PauseMenu.Show();
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+[CreateAssetMenu(menuName = "Game/FoodReference")]
+
+public class FoodReference : ScriptableObject
+{
+    
+}
