@@ -48,7 +48,7 @@ public class CustomerManager : SceneSingleton<CustomerManager>
     public bool IsFoodInAnyOrder(string foodName) =>
         !string.IsNullOrEmpty(_possibleFoodInOrders.FirstOrDefault(foodCodeName => foodCodeName.Contains(foodName)));
 
-    public int FindFoodInCurrentOrders(string foodName, bool exactOrder)
+    public int FindFoodInCurrentOrders(string foodName, bool exactOrder = true)
     {
         int number = 0;
         IEnumerable<BaseCustomerOrder> orders = _customers.Where(c => c.Occupied && c.CurOrder != null).Select(c => c.CurOrder);

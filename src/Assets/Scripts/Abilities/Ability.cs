@@ -53,7 +53,7 @@ public abstract class Ability : MonoBehaviour
             _invokable = true;
             GetComponent<Button>().interactable = true;
             TutorialManager.TriggerTutorial(_overseeringTutorial);
-            SceneSingleton<SoundManager>.I.PlaySound(_abilityCharged, 0.75f, autoCutOff: false);
+            SceneSingleton<SoundManager>.I.PlaySound(_abilityCharged, 0.75f);
         }
     }
 
@@ -62,7 +62,7 @@ public abstract class Ability : MonoBehaviour
         if (_invokable)
         {
             PlayEffect();
-            SceneSingleton<SoundManager>.I.PlaySound(_abilityActivated, 0.75f, autoCutOff: false);
+            SceneSingleton<SoundManager>.I.PlaySound(_abilityActivated, 0.75f);
             foreach (Ability ability in _abilities)
             {
                 ability.AddPoints(-_pointRequirement);

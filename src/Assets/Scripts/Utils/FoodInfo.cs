@@ -7,7 +7,7 @@ public class FoodInfo
     public int PremiumCost => _premiumCost;
     public int BonusCost => _bonusCost;
 
-    public FoodInfo(string foodName, int premiumCost, int bonusCost = 0)
+    public FoodInfo(string foodName, int premiumCost = 0, int bonusCost = 0)
     {
         FoodName = foodName;
         _premiumCost = premiumCost;

@@ -1,0 +1,3 @@
+public class CreditsMenu : SimpleMenu<CreditsMenu>
+{
+}

@@ -1,0 +1,9 @@
+public enum CustomerType
+{
+    REGULAR,
+    RICH_UNCLE,
+    GRUMP,
+    AIRHEAD,
+    COMEDIAN,
+    NORMAL = REGULAR
+}

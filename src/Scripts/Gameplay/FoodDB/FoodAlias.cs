@@ -1,0 +1,10 @@
+public enum FoodAlias
+{
+    NONE,
+    DOUGH,
+    PIZZA,
+    CHEESE_PIZZA,
+    PEPPERONI_PIZZA,
+    SALAD,
+    SODA
+}

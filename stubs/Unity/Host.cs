@@ -1,0 +1,183 @@
+// Stand-in only: the host's screen and mouse. Runs the frame loop and takes DESIGN.md's commands
+// (show, click, hold, hover, leave, type, slide, rclick, key escape, focus, wait, quit).
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using TMPro;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace UnityEngine
+{
+    public static class Host
+    {
+        /// <summary>Reads commands, one a line, until quit or the end of input; then quits as the player does.</summary>
+        public static void Run(TextReader input, TextWriter output)
+        {
+            Engine.Frame();
+            string line;
+            while (!Engine.QuitRequested && (line = input.ReadLine()) != null)
+            {
+                Execute(line, output);
+            }
+            Engine.Shutdown();
+        }
+
+        public static void Execute(string line, TextWriter output)
+        {
+            var parts = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length == 0 || parts[0].StartsWith("#")) return;
+            string rest = parts.Length > 1 ? parts[1].Trim() : "";
+            switch (parts[0])
+            {
+                case "show":
+                    Show(rest.Length == 0 ? null : Find(rest, output), output);
+                    return;
+                case "wait":
+                    Engine.Run(Number(rest));
+                    return;
+                case "quit":
+                    Application.Quit();
+                    return;
+                case "rclick":
+                    Input.PressMouseButton(1);
+                    break;
+                case "key" when rest == "escape":
+                    Input.PressKey(KeyCode.Escape);
+                    break;
+                case "focus":
+                    Engine.Focus(rest == "on");
+                    break;
+                case "click":
+                case "hold":
+                case "hover":
+                case "leave":
+                case "type":
+                case "slide":
+                    Act(parts[0], rest, output);
+                    break;
+                default:
+                    output.WriteLine($"unknown command: {line}");
+                    return;
+            }
+            Engine.Frame();
+        }
+
+        private static float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+
+        private static void Act(string command, string rest, TextWriter output)
+        {
+            string targetName = rest;
+            string argument = null;
+            if (command != "click" && command != "hover" && command != "leave")
+            {
+                int space = rest.LastIndexOf(' ');
+                if (command == "type") space = rest.IndexOf(' ');
+                targetName = space < 0 ? rest : rest.Substring(0, space);
+                argument = space < 0 ? "" : rest.Substring(space + 1);
+            }
+            var target = Find(targetName, output);
+            if (target == null) return;
+            var data = new PointerEventData { button = PointerEventData.InputButton.Left };
+            switch (command)
+            {
+                case "click":
+                    EventSystem.PointerDown(target, data);
+                    EventSystem.PointerUp(target, data);
+                    EventSystem.PointerClick(target, data);
+                    break;
+                case "hold":
+                    EventSystem.PointerDown(target, data);
+                    Engine.Run(Number(argument));
+                    EventSystem.PointerUp(target, data);
+                    break;
+                case "hover":
+                    EventSystem.PointerEnter(target, data);
+                    break;
+                case "leave":
+                    EventSystem.PointerExit(target, data);
+                    break;
+                case "type":
+                    target.GetComponent<TMP_InputField>().text = argument;
+                    break;
+                case "slide":
+                    target.GetComponent<Slider>().value = Number(argument);
+                    break;
+            }
+        }
+
+        private static string Plain(string name) => name.EndsWith("(Clone)") ? name.Substring(0, name.Length - 7) : name;
+
+        /// <summary>The first active object whose name, or path of names, ends in the target.</summary>
+        public static GameObject Find(string target, TextWriter output = null)
+        {
+            var names = target.Split('/');
+            var found = Ordered().FirstOrDefault(go => go.activeInHierarchy && Matches(go.transform, names));
+            if (found == null) output?.WriteLine($"not found: {target}");
+            return found;
+        }
+
+        private static bool Matches(Transform t, string[] names)
+        {
+            if (names[^1] != t.gameObject.name && names[^1] != Plain(t.gameObject.name)) return false;
+            int i = names.Length - 2;
+            for (var p = t.parent; p != null && i >= 0; p = p.parent)
+            {
+                if (names[i] == p.gameObject.name || names[i] == Plain(p.gameObject.name)) i--;
+            }
+            return i < 0;
+        }
+
+        private static IEnumerable<GameObject> Ordered() =>
+            Engine.SceneObjects().Where(go => go.transform.parent == null)
+                .SelectMany(go => go.transform.Hierarchy()).Select(t => t.gameObject);
+
+        private static string Path(Transform t) => t.parent == null ? t.gameObject.name : Path(t.parent) + "/" + t.gameObject.name;
+
+        /// <summary>Prints every active object that shows something: text, button, toggle, slider, sprite, playing audio.</summary>
+        public static void Show(GameObject root, TextWriter output)
+        {
+            var objects = root == null ? Ordered() : root.transform.Hierarchy().Select(t => t.gameObject);
+            foreach (var go in objects.Where(go => go.activeInHierarchy && go.transform.GetComponentsInParent<CanvasGroup>(true).All(g => g.alpha > 0f)))
+            {
+                var shown = new List<string>();
+                foreach (var c in go._components.Where(c => !(c is Behaviour b && !b.enabled) && !(c is Renderer r && !r.enabled) && !(c is Graphic g && g.color.a <= 0f)))
+                {
+                    switch (c)
+                    {
+                        case TMP_Text text:
+                            shown.Add($"\"{text.text}\"");
+                            break;
+                        case Text text:
+                            shown.Add($"\"{text.text}\"");
+                            break;
+                        case TMP_InputField field:
+                            shown.Add($"input \"{field.text}\"");
+                            break;
+                        case Button button:
+                            shown.Add(button.IsInteractable() ? "[button]" : "[button disabled]");
+                            break;
+                        case Toggle toggle:
+                            shown.Add($"[toggle {(toggle.isOn ? "on" : "off")}{(toggle.IsInteractable() ? "" : " disabled")}]");
+                            break;
+                        case Slider slider:
+                            shown.Add($"[slider {slider.value.ToString("0.###", CultureInfo.InvariantCulture)}]");
+                            break;
+                        case Image image when image.sprite != null:
+                            shown.Add($"<{image.sprite.name}>");
+                            break;
+                        case SpriteRenderer sprite when sprite.sprite != null:
+                            shown.Add($"<{sprite.sprite.name}>");
+                            break;
+                        case AudioSource audio when audio.isPlaying && audio.clip != null:
+                            shown.Add($"playing {audio.clip.name}");
+                            break;
+                    }
+                }
+                if (shown.Count > 0) output.WriteLine($"{Path(go.transform)}: {string.Join(" ", shown)}");
+            }
+        }
+    }
+}
