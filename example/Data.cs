@@ -4,7 +4,7 @@ using UnityEngine;
 using static Build;
 
 /// <summary>The assets the editor would hold: ScriptableObjects, clips and sprites, with the least data every job needs.</summary>
-public class Data
+public partial class Data
 {
     public const int Restaurants = 4;
 
@@ -28,8 +28,20 @@ public class Data
         data.LevelManager = Asset<LevelManager>("LevelManager").Set("_upgradeTables", data.UpgradeTables);
         data.ComicsManager = Asset<ComicsManager>("ComicsManager").Set("_levelManager", data.LevelManager).Set("_comics", new List<ComicsSO>());
         data.LanguageIcons = Asset<LanguageIcons>("LanguageIcons").Set("_icons", new[] { SystemLanguage.English, SystemLanguage.Russian }.Select(Icon).ToList());
+        data.CreateLevels();
+        data.CreateRestaurants();
+        data.CreateBonus();
         return data;
     }
+
+    /// <summary>Level configs and what a level needs (Levels.cs, RestaurantScene.cs).</summary>
+    partial void CreateLevels();
+
+    /// <summary>Restaurant and level select, comics (Restaurants.cs).</summary>
+    partial void CreateRestaurants();
+
+    /// <summary>Help, achievements, bonus content, credits (Bonus.cs).</summary>
+    partial void CreateBonus();
 
     private static LanguageIcons.LanguageIcon Icon(SystemLanguage language) => new LanguageIcons.LanguageIcon()
         .Set("_language", language).Set("_btnNormal", Sprite(language + "Flag")).Set("_btnHover", Sprite(language + "FlagHover"))

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using static Build;
 
 /// <summary>The menu prefabs, with the children their serialized fields point at and their buttons wired.</summary>
-public static class Menus
+public static partial class Menus
 {
     public static Menu[] Create(Data data)
     {
@@ -14,8 +14,20 @@ public static class Menus
         {
             Splash(), Home(data), Profile(), NewPlayer(), Prompt(), Difficulty(), Miscellaneous(), Settings(), LanguageSelect(data),
         };
+        LevelMenus(data, menus);
+        RestaurantMenus(data, menus);
+        BonusMenus(data, menus);
         return menus.ToArray();
     }
+
+    /// <summary>GameplayMenu, PauseMenu, LevelEndMenu (RestaurantScene.cs).</summary>
+    static partial void LevelMenus(Data data, List<Menu> menus);
+
+    /// <summary>RestaurantSelectMenu, LevelSelectMenus, UpgradeShopMenus, LevelBriefMenu, ComicsMenu, ComicsSelectMenu (Restaurants.cs).</summary>
+    static partial void RestaurantMenus(Data data, List<Menu> menus);
+
+    /// <summary>Help, Blackboard, HiddenObjectInfo, Bonus, Soundtracks, Wallpaper, DownloadPrompt, Credits menus (Bonus.cs).</summary>
+    static partial void BonusMenus(Data data, List<Menu> menus);
 
     private static SplashMenu Splash()
     {

@@ -33,7 +33,8 @@ namespace UnityEngine
             switch (parts[0])
             {
                 case "show":
-                    Show(rest.Length == 0 ? null : Find(rest, output), output);
+                    var shown = rest.Length == 0 ? null : Find(rest, output);
+                    if (rest.Length == 0 || shown != null) Show(shown, output);
                     return;
                 case "wait":
                     Engine.Run(Number(rest));

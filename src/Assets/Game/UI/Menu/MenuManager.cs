@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
+[DefaultExecutionOrder(-1001)]
 public class MenuManager : MonoBehaviour
 {
     [SerializeField] private Menu[] _menuPrefabs;

@@ -1,0 +1,149 @@
+using System.IO;
+using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
+using Xunit;
+
+public class ProfileTests
+{
+    public static readonly string[] Splash = { "wait 8" };
+
+    public static string[] NewPlayer(string name) =>
+        new[] { "type NameField " + name, "click NewPlayerMenu/OK", "wait 1", "click DifficultyMenu/OK", "wait 1" };
+
+    public static string[] Commands(params object[] parts) =>
+        parts.SelectMany(p => p as string[] ?? new[] { (string)p }).ToArray();
+
+    public static Profile Load(Game game, string name)
+    {
+        using var file = File.OpenRead(Path.Combine(game.ProfilesPath, name + ".profile"));
+        return (Profile)new BinaryFormatter().Deserialize(file);
+    }
+
+    [Fact]
+    public void NewPlayerGetsAFilteredNameAndTheStartValues()
+    {
+        using var game = new Game();
+        string output = game.Run(Commands(Splash, "show NewPlayerMenu/OK", "type NameField Bob!1", "show NewPlayerMenu",
+            "click NewPlayerMenu/OK", "wait 1", "show", "quit"));
+
+        Assert.Contains("NewPlayerMenu(Clone)/OK: <OK> [button disabled]", output);
+        Assert.Contains("NameField: input \"Bob1\"", output);
+        Assert.Contains("NewPlayerMenu(Clone)/OK: <OK> [button]", output);
+        Assert.Contains("Hello, Bob1!", output);
+        Assert.Contains("DifficultyMenu(Clone)/Timed: [toggle on]", output);
+        Assert.True(File.Exists(Path.Combine(game.ProfilesPath, "profiles.collection")));
+        var profile = Load(game, "Bob1");
+        Assert.Equal(new float?[] { 0, 0, 1, 0, 1, 1 },
+            new[] { "current_restaurant", "current_level", "available_restaurants", "Balance", "tutorial", "timer" }.Select(profile.GetPersistentData));
+        Assert.Equal(48, profile.LevelScoreDataCollection.Count(l => l.Stars == -1));
+    }
+
+    [Fact]
+    public void ExistingNameInAnyCaseDisablesOk()
+    {
+        using var game = new Game();
+        string output = game.Run(Commands(Splash, NewPlayer("Ann"), "click PlayerName", "wait 1", "click ProfileMenu/Add", "wait 1",
+            "type NameField aNN", "show NewPlayerMenu/OK", "quit"));
+
+        Assert.Contains("NewPlayerMenu(Clone)/OK: <OK> [button disabled]", output);
+    }
+
+    [Fact]
+    public void DifficultyChoiceIsSavedAndShownAgain()
+    {
+        using var game = new Game();
+        string output = game.Run(Commands(Splash, "type NameField Ann", "click NewPlayerMenu/OK", "wait 1", "click Untimed", "click DifficultyMenu/OK",
+            "wait 1", "click Options", "wait 1", "click Settings", "wait 1", "click SettingsMenu/Difficulty", "wait 1", "show DifficultyMenu", "quit"));
+
+        Assert.Contains("DifficultyMenu(Clone)/Untimed: [toggle on]", output);
+        Assert.Contains("DifficultyMenu(Clone)/Timed: [toggle off]", output);
+        Assert.Equal(0, Load(game, "Ann").GetPersistentData("timer"));
+    }
+
+    [Fact]
+    public void ProfilesAreListedSwitchedAndDeleted()
+    {
+        using var game = new Game();
+        string output = game.Run(Commands(Splash, NewPlayer("Ann"), "click PlayerName", "wait 1", "click ProfileMenu/Add", "wait 1", NewPlayer("Bob"),
+            "click PlayerName", "wait 1", "show ProfileMenu", "click Player1", "click ProfileMenu/OK", "wait 1", "show PlayerName",
+            "click PlayerName", "wait 1", "click ProfileMenu/Delete", "wait 1", "show PromptMenu", "click PromptMenu/Yes", "wait 1", "show ProfileMenu", "quit"));
+
+        Assert.Contains("Player1: [toggle off]\nCanvas/MenuManager/ProfileMenu(Clone)/Player1/Name: \"Ann\"", output);
+        Assert.Contains("Player2: [toggle on]\nCanvas/MenuManager/ProfileMenu(Clone)/Player2/Name: \"Bob\"", output);
+        Assert.Contains("Hello, Ann!", output);
+        Assert.Contains("Do you really want to delete this player?", output);
+        Assert.Contains("Player1/Name: \"Bob\"", output.Substring(output.LastIndexOf("PromptMenu")));
+        Assert.Contains("ProfileMenu(Clone)/Delete: <Delete> [button disabled]", output);
+        Assert.False(File.Exists(Path.Combine(game.ProfilesPath, "Ann.profile")));
+    }
+
+    [Fact]
+    public void FullListDisablesAdd()
+    {
+        using var game = new Game();
+        var players = new[] { "A", "B", "C" }.SelectMany(n => Commands("click PlayerName", "wait 1", "click ProfileMenu/Add", "wait 1", NewPlayer(n)));
+        string output = game.Run(Commands(Splash, NewPlayer("Ann"), players.ToArray(), "click PlayerName", "wait 1", "show ProfileMenu/Add", "quit"));
+
+        Assert.Contains("ProfileMenu(Clone)/Add: <Add> [button disabled]", output);
+    }
+
+    [Fact]
+    public void NextStartLoadsTheActiveProfileAndDropsACorruptOne()
+    {
+        using var game = new Game();
+        game.Run(Commands(Splash, NewPlayer("Ann"), "click PlayerName", "wait 1", "click ProfileMenu/Add", "wait 1", NewPlayer("Bob"), "quit"));
+        string output = game.Run(Commands(Splash, "show", "quit"));
+
+        Assert.Contains("Hello, Bob!", output);
+        Assert.DoesNotContain("NewPlayerMenu", output);
+
+        File.WriteAllText(Path.Combine(game.ProfilesPath, "Bob.profile"), "garbage");
+        output = game.Run(Commands(Splash, "show", "quit"));
+
+        Assert.Contains("Hello, Ann!", output);
+        Assert.Contains("CorruptProfileAlert/Content: \"The profile of Bob was damaged and has been removed.\"", output);
+        Assert.False(File.Exists(Path.Combine(game.ProfilesPath, "Bob.profile")));
+    }
+
+    [Fact]
+    public void SettingsAcceptSavesAndCancelPutsBackTheOpeningValues()
+    {
+        using var game = new Game();
+        string[] open = { "click Options", "wait 1", "click Settings", "wait 1" };
+        game.Run(Commands(Splash, NewPlayer("Ann"), open, "slide SettingsMenu/Sound 0.5", "click SettingsMenu/Fullscreen", "click Cursor",
+            "click SettingsMenu/Accept", "wait 1", "quit"));
+        var accepted = Load(game, "Ann");
+        string output = game.Run(Commands(Splash, open, "slide SettingsMenu/Music 0.2", "click SettingsMenu/Tutorial", "click SettingsMenu/Fullscreen",
+            "click SettingsMenu/Cancel", "wait 1", open, "show SettingsMenu", "quit"));
+        var cancelled = Load(game, "Ann");
+
+        Assert.Equal((0.5f, false, true), (accepted.SoundVolume, accepted.Fullscreen, accepted.SystemCursor));
+        Assert.Equal((1f, false, 1f), (cancelled.MusicVolume, cancelled.Fullscreen, cancelled.GetPersistentData("tutorial")));
+        Assert.Contains("SettingsMenu(Clone)/Sound: [slider 0.5]", output);
+        Assert.Contains("SettingsMenu(Clone)/Tutorial: [toggle on]", output);
+    }
+
+    [Fact]
+    public void RussianIsChosenFromTheLanguageMenu()
+    {
+        using var game = new Game();
+        string output = game.Run(Commands(Splash, NewPlayer("Ann"), "click Language", "wait 1", "show LanguageSelectMenu",
+            "click LanguageSelectMenu/Russian", "wait 3", "show MainMenu", "quit"));
+
+        Assert.Contains("LanguageSelectMenu(Clone)/English/Checked", output);
+        Assert.Contains("MainMenu(Clone)/Language: <RussianFlag>", output);
+        Assert.Contains("Привет, Ann!", output);
+    }
+
+    [Fact]
+    public void EscapeOnTheMainMenuAsksThenQuitsAndSaves()
+    {
+        using var game = new Game();
+        string output = game.Run(Commands(Splash, NewPlayer("Ann"), "key escape", "wait 1", "show PromptMenu", "click PromptMenu/Yes", "wait 1", "show"));
+
+        Assert.Contains("Do you really want to quit the game?", output);
+        Assert.DoesNotContain("MainMenu", output);
+        Assert.Equal(0, game.ExitCode);
+        Assert.True(File.Exists(Path.Combine(game.ProfilesPath, "Ann.profile")));
+    }
+}
