@@ -42,7 +42,7 @@ public static class MainScene
         ShopTutorial(canvas);
     }
 
-    private static FadeEffect Fader(GameObject go, float duration)
+    public static FadeEffect Fader(GameObject go, float duration)
     {
         var group = go.GetComponent<CanvasGroup>() ?? go.AddComponent<CanvasGroup>();
         return go.AddComponent<FadeEffect>().Set("_canvasGroup", group).Set("_duration", duration)

@@ -137,7 +137,7 @@ namespace UnityEngine
 
         private static string Path(Transform t) => t.parent == null ? t.gameObject.name : Path(t.parent) + "/" + t.gameObject.name;
 
-        /// <summary>Prints every active object that shows something: text, button, toggle, slider, sprite, playing audio.</summary>
+        /// <summary>Prints every active object that shows something: text, button, toggle, slider, sprite, playing audio, an animator away from its default state.</summary>
         public static void Show(GameObject root, TextWriter output)
         {
             var objects = root == null ? Ordered() : root.transform.Hierarchy().Select(t => t.gameObject);
@@ -174,6 +174,9 @@ namespace UnityEngine
                             break;
                         case AudioSource audio when audio.isPlaying && audio.clip != null:
                             shown.Add($"playing {audio.clip.name}");
+                            break;
+                        case Animator animator when animator.runtimeAnimatorController is AnimatorController controller && animator.currentState != controller.defaultState:
+                            shown.Add($"({animator.currentState})");
                             break;
                     }
                 }

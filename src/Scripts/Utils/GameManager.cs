@@ -114,7 +114,7 @@ public class GameManager : SceneSingleton<GameManager>
 
             float availabeRest = ProfileManager.GetDataFromActiveProfile("available_restaurants").Value;
 
-            if ((availabeRest * 12) + levelIndex == currLevel + 1)
+            if (((restaurantIndex - 1) * 12) + levelIndex == currLevel + 1)
             {
                 ProfileManager.SaveDataToActiveProfile("current_level", currLevel.Value + 1);
             }

@@ -60,7 +60,7 @@ public class DialogueManager : MonoBehaviour
 
         _curDialogueCloud.SetActive(true);
 
-        _curDialogueCloud.GetComponentInChildren<TextMeshProUGUI>().text = textKey;
+        _curDialogueCloud.GetComponentInChildren<TextMeshProUGUI>().text = SceneSingleton<Belmera.Common.Localization.LocalizationManager>.I.GetString(textKey);
     }
 
     private void Show()

@@ -46,6 +46,7 @@ public class GameTimer: SceneSingleton<GameTimer>
     private void StartTimer(bool dialoguePlaying, BaseLevelConfig config)
     {
         _timer = config.LevelDuration;
+        OnTimerChanged?.Invoke(_timer);
 
         if (!dialoguePlaying)
             StartCoroutine(UpdateTimer());

@@ -53,6 +53,7 @@ public class RestaurantSelectMenu : SimpleMenu<RestaurantSelectMenu>
         if(index > 4) { index = 4; }
 
         _index = (int)ProfileManager.GetDataFromActiveProfile("current_restaurant") % index;
+        ProfileManager.SaveDataToActiveProfile("current_restaurant", _index);
         VariantMenu<LevelSelectMenu>.Open(_restaurantPrefabs[_index]);
         LevelSelectMenu.I.UpgradeShopPrefab = _upgradePrefabs[_index];
         EnableUIObjects(_index, 0);

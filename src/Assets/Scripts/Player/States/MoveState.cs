@@ -57,7 +57,8 @@ public class MoveState : IState
             {
                 List<Vector2> path = _controller.Movement.PathsQueue.First();
                 _controller.Movement.PathsQueue.Remove(path);
-                _moveCoroutine = _controller.StartCoroutine(MoveThroughPath(path));
+                var move = _controller.StartCoroutine(MoveThroughPath(path));
+                _moveCoroutine = _targetReached ? null : move;
             }
         }
     }
