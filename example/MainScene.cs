@@ -76,7 +76,10 @@ public static class MainScene
         Text("Text", top.transform);
         var bottom = Fader(Go("InfoBottom", go), 0.2f);
         Text("Text", bottom.transform);
+        top.GetComponent<CanvasGroup>().alpha = bottom.GetComponent<CanvasGroup>().alpha = 0f;
+        blocker.GetComponent<Image>().sprite = Sprite("Blocker");
         var marker = Go("AdvanceMarker", go, typeof(Image));
+        marker.GetComponent<Image>().sprite = Sprite("AdvanceMarker");
         marker.GetComponent<Image>().enabled = false;
         Go("Hint", marker, typeof(CanvasGroup));
         marker.AddComponent<TutorialAdvanceMarker>().Set("_graphics", marker.GetComponent<Image>());

@@ -5,6 +5,8 @@ using RotaryHeart.Lib.SerializableDictionary;
 using Spine.Unity;
 using TMPro;
 using UnityEngine;
+using UnityEngine.Rendering;
+using UnityEngine.Rendering.Universal;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using static Build;
@@ -32,9 +34,14 @@ public static class RestaurantScene
         Root("MachineryEnabler", typeof(MachineryEnabler));
         Root("GameManager", typeof(GameManager)).GetComponent<GameManager>().Set("_foodDatabase", data.FoodDB)
             .Set("_restaurantUpgradeTable", data.UpgradeTables[restaurant - 1]);
-        Root("CustomerManager", typeof(CustomerManager)).GetComponent<CustomerManager>().Set("_customerWaitTimes",
+        Root("CustomerManager", typeof(CustomerManager)).GetComponent<CustomerManager>().Set("_grumpPenaltyWaitTime", 5f).Set("_comedianBonusWaitTime", 5f).Set("_customerWaitTimes",
             Enum.GetValues<CustomerType>().Distinct().Select(t => new CustomerWaitTime { type = t, initialOrderDuration = 1, greenToYellow = 15, yellowToRed = 30, leave = 45 }));
-        Root("RestaurantVisuals", typeof(RestaurantVisuals)).GetComponent<RestaurantVisuals>().Set("_upgradables", new RestaurantVisuals.UpgradeGraphics[0]);
+        var visuals = Root("RestaurantVisuals", typeof(RestaurantVisuals));
+        visuals.GetComponent<RestaurantVisuals>().Set("_upgradables", new[] { Upgradable(Renderer("Interior", visuals), "Interior", "InteriorUpgraded") });
+        var volume = Root("PostProcessing", typeof(Volume), typeof(PostProcessingController)).GetComponent<Volume>();
+        volume.profile = Asset<VolumeProfile>("PostProcessing").With(p => p.Add<ColorAdjustments>());
+        volume.GetComponent<PostProcessingController>().Set("_volume", volume);
+        Root("CameraAutoSizer", typeof(CameraAutoSizer));
         Root("GameTimer", typeof(GameTimer));
         Root("WalkableArea", typeof(WalkableArea)).GetComponent<EdgeCollider2D>().points =
             new[] { new Vector2(-5, -2), new Vector2(5, -2), new Vector2(5, 2), new Vector2(-5, 2), new Vector2(-5, -2) };
@@ -42,6 +49,8 @@ public static class RestaurantScene
         var customer = CustomerController();
         var tables = Root("Tables");
         for (int t = 0; t < Tables; t++) Table(data, tables, t, -3f + 6f * t, customer);
+        MusicBox();
+        HiddenObject(data);
         Player();
         Hud(data);
         Dialogue();
@@ -95,16 +104,24 @@ public static class RestaurantScene
             .Set("_preparingBack", Sprite("ProgressBack")).Set("_preparingProgress", Sprite("Preparing"));
     }
 
-    private static OverseeringTutorial Overseer(string key) => new OverseeringTutorial().Set("_tutorialKey", key).Set("_tutorialSections", new TutorialSection[0]);
+    /// <summary>A tutorial shown the first time its key's event happens (once per profile), its marker at the given object, which advancing interacts with.</summary>
+    private static OverseeringTutorial Overseer(string key, GameObject at, TutorialSection section) =>
+        new OverseeringTutorial().Set("_tutorialKey", key).Set("_tutorialSections", new[] { section }).Set("_overrideKitchenObject", at);
+
+    private static RestaurantVisuals.UpgradeGraphics Upgradable(SpriteRenderer renderer, params string[] tiers) =>
+        new RestaurantVisuals.UpgradeGraphics().Set("_renderer", renderer).Set("_graphics", tiers.Select(Sprite));
 
     private static void Kitchen(Data data, GameObject kitchen)
     {
         Container(data, kitchen, "Dough", "dough", -4.5f);
         Container(data, kitchen, "Vegetables", "vegetables", -3.5f);
-        var stash = Reachable("OvenStash", kitchen, -1.5f, typeof(FoodStash));
-        stash.GetComponent<FoodStash>().Set("_machineryType", "oven");
-        FoodView("Food", stash);
-        Cooking(data, kitchen, "Oven", "oven", -2.5f, 5f, "Baking", stash.GetComponent<FoodStash>());
+        var stashes = new[] { ("OvenStash", -1.5f), ("OvenStash2", -2f) }.Select(s =>
+        {
+            var stash = Reachable(s.Item1, kitchen, s.Item2, typeof(FoodStash));
+            FoodView("Food", stash);
+            return stash.GetComponent<FoodStash>().Set("_machineryType", "oven");
+        }).ToArray();
+        Cooking(data, kitchen, "Oven", "oven", -2.5f, 5f, "Baking", stashes);
         Cooking(data, kitchen, "CuttingBoard", "man", -0.5f, -1f, "Chopping").AddComponent<CuttingBoard>();
         var scott = Go("Scott", kitchen, typeof(Animator), typeof(Scott)).At(-0.5f, 3.5f).GetComponent<Animator>();
         scott.runtimeAnimatorController = new AnimatorController("Scott").AddState("Idle")
@@ -129,7 +146,7 @@ public static class RestaurantScene
 
     private static void Container(Data data, GameObject kitchen, string name, string food, float x)
     {
-        var container = Reachable(name, kitchen, x);
+        var container = Reachable(name, kitchen, x, typeof(Clickable));
         Tag(container, data.Channels[name]);
         Tiers(container, 1);
         var counter = Go("PremiumCounter", container, typeof(Canvas));
@@ -142,7 +159,7 @@ public static class RestaurantScene
         var machine = Machine(data, kitchen, name, x, typeof(CookingMachinery));
         machine.GetComponent<CookingMachinery>().Set("_primaryInstance", true).Set("_machineryType", type).Set("_overcookTime", overcook)
             .Set("_foodStashes", stashes).Set("_cookingView", FoodView("Cooked", machine)).Set("_processedFoods", data.Relations[type])
-            .Set("_cookingClip", Data.Clip(sound, 10f)).Set("_tutorial", Overseer("OVERSEER_BURNT"));
+            .Set("_cookingClip", Data.Clip(sound, 10f)).Set("_tutorial", Overseer("OVERSEER_BURNT", machine, Data.Section("TUTORIAL_BURNT", TextPositionTutorial.TOP)));
         return machine;
     }
 
@@ -180,36 +197,42 @@ public static class RestaurantScene
             [ParticlePlayer.ParticleType.MUSIC] = Add<ParticleSystem>("Music", particles.transform),
         });
         table.GetComponent<CustomerController>().Set("_tableNumber", number).Set("_graphicsProvider", table.GetComponent<CustomerGraphicsProvider>())
-            .Set("_orderVisuals", Order(table)).Set("_tipGraphics", Coin(data, table))
-            .Set("_tableGraphics", new RestaurantVisuals.UpgradeGraphics().Set("_renderer", Renderer("TableGraphics", table)).Set("_graphics", new[] { Sprite("Table"), Sprite("TableUpgraded") }))
-            .Set("_overseeringTutorial", Overseer("OVERSEER_RED")).Set("_eatClip", new AnimationClip { length = 2f })
+            .Set("_orderVisuals", Order(data, table, number)).Set("_tipGraphics", Coin(data, table))
+            .Set("_tableGraphics", Upgradable(Renderer("TableGraphics", table), "Table", "TableUpgraded"))
+            .Set("_overseeringTutorial", Overseer("OVERSEER_RED", table, Data.Section("TUTORIAL_RED", TextPositionTutorial.BOTTOM)))
+            .Set("_eatClip", new AnimationClip { length = 2f })
             .Set("_leaveClip", new AnimationClip { length = 1f }).Set("_completeClip", new AnimationClip { length = 0.5f });
     }
 
-    /// <summary>Four regular customers (one per RegularType, in its order) and a rich uncle, sharing the table's food and drink renderers.</summary>
+    /// <summary>Four regular customers (one per RegularType, in its order), a rich uncle, a grump, an airhead and a comedian, sharing the table's food and drink renderers.</summary>
     private static void Looks(GameObject table, AnimatorController controller)
     {
         var food = Renderer("Food", table);
         var drink = Renderer("Drink", table);
-        CustomerGraphicsProvider.ListGraphicsWrapper List(params RegularType[] types) => new CustomerGraphicsProvider.ListGraphicsWrapper().Set("_graphics", types.Select(type =>
+        CustomerGraphics Look(string name, RegularType type = RegularType.NONE)
         {
-            var go = Go(type == RegularType.NONE ? "RichUncle" : type.ToString(), table, typeof(Animator), typeof(SkeletonMecanim), typeof(MeshRenderer));
+            var go = Go(name, table, typeof(Animator), typeof(SkeletonMecanim), typeof(MeshRenderer));
             go.GetComponent<Animator>().runtimeAnimatorController = controller;
             return go.AddComponent<CustomerGraphics>().Set("_custType", type).Set("_graphics", new[] { go.GetComponent<MeshRenderer>() })
                 .Set("_drinkGraphics", drink).Set("_foodGraphics", food);
-        }).ToList());
+        }
+        CustomerGraphicsProvider.ListGraphicsWrapper List(params CustomerGraphics[] looks) => new CustomerGraphicsProvider.ListGraphicsWrapper().Set("_graphics", looks);
         table.GetComponent<CustomerGraphicsProvider>().Set("_graphics", new SerializableDictionaryBase<CustomerType, CustomerGraphicsProvider.ListGraphicsWrapper>
         {
-            [CustomerType.REGULAR] = List(RegularType.MALE1, RegularType.MALE2, RegularType.FEMALE1, RegularType.FEMALE2),
-            [CustomerType.RICH_UNCLE] = List(RegularType.NONE),
+            [CustomerType.REGULAR] = List(new[] { RegularType.MALE1, RegularType.MALE2, RegularType.FEMALE1, RegularType.FEMALE2 }.Select(t => Look(t.ToString(), t)).ToArray()),
+            [CustomerType.RICH_UNCLE] = List(Look("RichUncle")),
+            [CustomerType.GRUMP] = List(Look("Grump")),
+            [CustomerType.AIRHEAD] = List(Look("Airhead")),
+            [CustomerType.COMEDIAN] = List(Look("Comedian")),
         });
     }
 
-    /// <summary>The order cloud (two foods, the rich uncle's counter) and the patience bar, green, yellow, red or frozen; hidden until the customer orders.</summary>
-    private static OrderVisuals Order(GameObject table)
+    /// <summary>The order cloud (two foods, the rich uncle's counter; tagged for tutorials by table) and the patience bar, green, yellow, red or frozen; hidden until the customer orders.</summary>
+    private static OrderVisuals Order(Data data, GameObject table, int number)
     {
         var visuals = Go("OrderVisuals", table).Inactive();
         var cloud = Go("Cloud", visuals, typeof(Image), typeof(OrderClicker));
+        Tag(cloud, data.Channels["Order"]).Set("_index", number);
         FoodView("Food1", cloud, true);
         FoodView("Food2", cloud, true);
         Text("Count", Go("Counter", cloud).Inactive().transform);
@@ -264,21 +287,76 @@ public static class RestaurantScene
         Tag(Image("Coin", hud.transform, "CoinCounter").gameObject, data.CoinChannel).Set("_nonDestroyable", true);
         var pause = Button("Pause", hud.transform);
         pause.onClick.AddPersistentListener(pause.gameObject.AddComponent<PauseButton>(), nameof(PauseButton.OpenPauseMenu));
+        Ability<OrderAbility>(hud, "OrderAbility", 100, 3).Set("_orderWaitUI", Add<ParticleSystem>("Waiting", hud.transform));
+        Ability<PauseAbility>(hud, "PauseAbility", 100, 3).Set("_freezeTime", 5f);
+        Ability<PremiumAbility>(hud, "PremiumAbility", 100, 5);
+        Tooltip(hud);
         Root("MoveIcons", typeof(MoveIconDrawer)).GetComponent<MoveIconDrawer>().Set("icon", GameObject.CreatePrefab("MoveIcon", typeof(SpriteRenderer))
             .With(icon => icon.GetComponent<SpriteRenderer>().sprite = Sprite("MoveIcon")));
         var tutorial = Go("Tutorial", hud);
         var blocker = Go("Blocker", tutorial, typeof(Image), typeof(RestaurantBlocker)).Inactive();
+        blocker.GetComponent<Image>().sprite = Sprite("Blocker");
         FadeEffect Info(string name)
         {
             var fader = MainScene.Fader(Go(name, tutorial), 0.2f);
+            fader.GetComponent<CanvasGroup>().alpha = 0f;
             Text("Text", fader.transform);
             return fader;
         }
         var marker = Go("AdvanceMarker", tutorial, typeof(Image));
+        marker.GetComponent<Image>().sprite = Sprite("AdvanceMarker");
         marker.GetComponent<Image>().enabled = false;
         Go("Hint", marker, typeof(CanvasGroup));
         tutorial.AddComponent<TutorialManager>().Set("_blocker", blocker.GetComponent<RestaurantBlocker>()).Set("_tutorialInfoTop", Info("InfoTop"))
             .Set("_tutorialInfoBot", Info("InfoBottom")).Set("_iconHint", marker.AddComponent<TutorialAdvanceMarker>().Set("_graphics", marker.GetComponent<Image>()));
+    }
+
+    /// <summary>An ability's button with its charge, hidden in the first restaurant's levels before the given one; its first charge shows its tutorial, whose advancing uses it.</summary>
+    private static T Ability<T>(GameObject hud, string name, int points, int level) where T : Ability
+    {
+        var button = Button(name, hud.transform);
+        var ability = button.gameObject.AddComponent<T>();
+        button.onClick.AddPersistentListener(ability, nameof(global::Ability.Invoke));
+        return ability.Set("_pointRequirement", points).Set("_levelRequirement", level).Set("_progressImage", Image("Charge", button))
+            .Set("_overseeringTutorial", Overseer("OVERSEER_ABILITY", button.gameObject, Data.Section("TUTORIAL_ABILITY", TextPositionTutorial.BOTTOM).Set("_onCanvas", true)))
+            .Set("_abilityCharged", Data.Clip("AbilityCharged", 1f)).Set("_abilityActivated", Data.Clip("AbilityUsed", 1f));
+    }
+
+    /// <summary>The food tooltips (one per food of an order: the plated food, then its steps' icons with arrows between), closed by a click.</summary>
+    private static void Tooltip(GameObject hud)
+    {
+        var enabler = Go("Tooltip", hud, typeof(TooltipEnabler));
+        var canvas = Go("Tooltips", enabler).Inactive();
+        FoodTooltip Food(string name)
+        {
+            var tooltip = Go(name, canvas).Inactive();
+            var food = Image("Food", tooltip.transform);
+            var steps = new[] { "Step1", "Arrow1", "Step2", "Arrow2", "Step3" }.Select(step => Image(step, tooltip.transform, step.StartsWith("Arrow") ? "Arrow" : null)).ToArray();
+            foreach (var step in steps) step.gameObject.SetActive(false);
+            return tooltip.AddComponent<FoodTooltip>().Set("_foodImage", food).Set("_instructions", steps);
+        }
+        enabler.GetComponent<TooltipEnabler>().Set("_tooltipCanvas", canvas.transform).Set("_tooltips", new[] { Food("Food1"), Food("Food2") });
+    }
+
+    /// <summary>The music box: after its cooldown (its upgrade's tier) a click plays it; its looks per tier animate Reloading and Working.</summary>
+    private static void MusicBox()
+    {
+        var box = Root("MusicBox", typeof(BoxCollider2D), typeof(Clickable)).At(4.5f, -3.5f);
+        Tiers(box);
+        var controller = new AnimatorController("MusicBox").AddState("Idle").AddTransition(null, "Working", a => a.GetBool("Working"))
+            .AddTransition(null, "Reloading", a => a.GetBool("Reloading")).AddTransition(null, "Idle", a => !a.GetBool("Working") && !a.GetBool("Reloading"));
+        foreach (var animator in box.GetComponentsInChildren<Animator>(true)) animator.runtimeAnimatorController = controller;
+        box.AddComponent<MusicBox>().Set("_musicBox", Data.Clip("MusicBox", 2f));
+    }
+
+    /// <summary>The hidden object "HOB_1", there in the levels that list its channel until it is found.</summary>
+    private static void HiddenObject(Data data)
+    {
+        var hob = Root("HOB_1", typeof(BoxCollider2D), typeof(Clickable), typeof(SpriteRenderer)).At(-4.5f, -3.5f);
+        hob.GetComponent<SpriteRenderer>().sprite = Sprite("HiddenObject");
+        Tag(hob, data.HobChannel);
+        hob.AddComponent<HiddenObject>().Set("_hiddenObjectName", "HOB_1").Set("_clickedClip", Data.Clip("HobFound", 1f))
+            .Set("_firstHob", Overseer("OVERSEER_HOB", null, Data.Section("TUTORIAL_HOB", TextPositionTutorial.TOP).Set("_anyClick", true)));
     }
 
     /// <summary>Last, so that the level's dialogue starts once the kitchen, player and HUD have taken the loaded level.</summary>

@@ -11,9 +11,9 @@ public class BonusTests
     /// <summary>A new player's first Play: the start comic clicked through, level 1 begins.</summary>
     private static readonly string[] FirstPlay = { "click MainMenu/Play", "wait 1.5", "click ComicsMenu", "click ComicsMenu", "click ComicsMenu", "wait 2" };
 
-    /// <summary>Level 1's dialogue, a pizza served to the first customer, the level won.</summary>
+    /// <summary>Level 1's dialogue, a pizza served to the first customer, the first red customer's tutorial clicked away, the level won.</summary>
     private static readonly string[] Won = { "click Skipper", "click Skipper", "click Dough", "wait 2", "click Oven", "wait 4", "click OvenStash", "wait 0.5",
-        "click Table1", "wait 70" };
+        "click Table1", "wait 35", "click HUD/AdvanceMarker", "wait 40" };
 
     private static readonly string[] Keys = { "ACH_STARS", "HOB_1", "ACH_CUSTOMERS", "ACH_GREEN", "ACH_MONEY", "ACH_FINISH", "ACH_ALL_HOBS" };
 

@@ -12,10 +12,12 @@ public class LevelTests
     /// <summary>Dough baked in the oven, the pizza taken from the oven's stash (about 7 s from the kitchen's middle).</summary>
     private static readonly string[] Pizza = { "click Dough", "wait 2", "click Oven", "wait 4", "click OvenStash", "wait 0.5" };
 
-    /// <summary>A new player's first Play: the start comic clicked through, then level 1 of restaurant 1 at its dialogue; then the commands.</summary>
+    /// <summary>A new player's first Play, tutorial off (the first red customer and burnt food would stop time for theirs): the start comic clicked through,
+    /// then level 1 of restaurant 1 at its dialogue; then the commands.</summary>
     private static string Play(Game game, bool timed, params object[] commands) => game.Run(new object[]
         {
             "wait 10", "type NameField Bob", "click NewPlayerMenu/OK", timed ? "wait 0" : "click DifficultyMenu/Untimed", "click DifficultyMenu/OK",
+            "click Options", "wait 1", "click Settings", "wait 1", "click SettingsMenu/Tutorial", "click SettingsMenu/Accept", "wait 1", "click MiscellaneousMenu/Back", "wait 1",
             "click MainMenu/Play", "wait 1.5", "click ComicsMenu", "click ComicsMenu", "click ComicsMenu", "wait 2",
         }.Concat(commands).Append("quit").SelectMany(c => c as string[] ?? new[] { (string)c }).ToArray());
 
@@ -131,7 +133,7 @@ public class LevelTests
     public void UntimedLevelHidesTheTimerAndEndsWhenItsCustomersAreDone()
     {
         using var game = new Game();
-        string output = Play(game, false, Talked, "show HUD", "wait 80", "show LevelEndMenu", "wait 20", "show LevelEndMenu");
+        string output = Play(game, false, Talked, "show HUD", "wait 80", "show LevelEndMenu", "wait 25", "show LevelEndMenu");
 
         InOrder(output, "HUD/Score/Text", "not found: LevelEndMenu", "LevelEndMenu(Clone)/Header: \"Level failed\"");
         Assert.DoesNotContain("Timer", output);

@@ -15,4 +15,14 @@ public class StartTests
         Assert.Contains("NewPlayerMenu(Clone)/OK: <OK> [button disabled]", output);
         Assert.Equal(0, game.ExitCode);
     }
+
+    [Fact]
+    public void ClickOnTheSplashSkipsToTheNext()
+    {
+        using var game = new Game();
+        string output = game.Run("wait 0.5", "click SplashMenu/Skip", "wait 0.5", "show SplashMenu/Logo", "wait 3", "show MainMenu/Play", "quit");
+
+        Assert.Contains("SplashMenu(Clone)/Logo: <developer>", output);
+        Assert.Contains("MainMenu(Clone)/Play: <Play> [button]", output);
+    }
 }

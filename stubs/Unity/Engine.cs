@@ -294,8 +294,8 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Runs one frame: scene loads, fixed step, Start, Update, coroutines, tweens, LateUpdate, end of frame.</summary>
-        public static void Frame()
+        /// <summary>Runs one frame: scene loads, fixed step, Start, the host's input (as the event system's Update), Update, coroutines, tweens, LateUpdate, end of frame.</summary>
+        public static void Frame(Action input = null)
         {
             Time.Advance();
             SceneManager.ProcessPending();
@@ -306,6 +306,14 @@ namespace UnityEngine
                 Resume(Coroutine.When.Fixed);
             }
             RunStarts();
+            try
+            {
+                input?.Invoke();
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
             foreach (var mb in Running()) Call(mb, "Update");
             Resume(Coroutine.When.Update);
             Ticked?.Invoke();

@@ -1,5 +1,5 @@
 // Stand-in only: the host's screen and mouse. Runs the frame loop and takes DESIGN.md's commands
-// (show, click, hold, hover, leave, type, slide, rclick, key escape, focus, wait, quit).
+// (show, click, hold, hover, leave, type, slide, rclick, key escape, focus, wait, quit), and screen W H (the screen's size).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -44,13 +44,19 @@ namespace UnityEngine
                     return;
                 case "rclick":
                     Input.PressMouseButton(1);
-                    break;
+                    Engine.Frame();
+                    return;
                 case "key" when rest == "escape":
                     Input.PressKey(KeyCode.Escape);
-                    break;
+                    Engine.Frame();
+                    return;
                 case "focus":
-                    Engine.Focus(rest == "on");
-                    break;
+                    Engine.Frame(() => Engine.Focus(rest == "on"));
+                    return;
+                case "screen":
+                    var size = rest.Split(' ');
+                    Engine.Frame(() => Screen.SetResolution(int.Parse(size[0]), int.Parse(size[1]), Screen.fullScreenMode));
+                    return;
                 case "click":
                 case "hold":
                 case "hover":
@@ -58,12 +64,11 @@ namespace UnityEngine
                 case "type":
                 case "slide":
                     Act(parts[0], rest, output);
-                    break;
+                    return;
                 default:
                     output.WriteLine($"unknown command: {line}");
                     return;
             }
-            Engine.Frame();
         }
 
         private static float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);
@@ -85,26 +90,29 @@ namespace UnityEngine
             switch (command)
             {
                 case "click":
-                    EventSystem.PointerDown(target, data);
-                    EventSystem.PointerUp(target, data);
-                    EventSystem.PointerClick(target, data);
+                    Engine.Frame(() =>
+                    {
+                        EventSystem.PointerDown(target, data);
+                        EventSystem.PointerUp(target, data);
+                        EventSystem.PointerClick(target, data);
+                    });
                     break;
                 case "hold":
-                    EventSystem.PointerDown(target, data);
+                    Engine.Frame(() => EventSystem.PointerDown(target, data));
                     Engine.Run(Number(argument));
-                    EventSystem.PointerUp(target, data);
+                    Engine.Frame(() => EventSystem.PointerUp(target, data));
                     break;
                 case "hover":
-                    EventSystem.PointerEnter(target, data);
+                    Engine.Frame(() => EventSystem.PointerEnter(target, data));
                     break;
                 case "leave":
-                    EventSystem.PointerExit(target, data);
+                    Engine.Frame(() => EventSystem.PointerExit(target, data));
                     break;
                 case "type":
-                    target.GetComponent<TMP_InputField>().text = argument;
+                    Engine.Frame(() => target.GetComponent<TMP_InputField>().text = argument);
                     break;
                 case "slide":
-                    target.GetComponent<Slider>().value = Number(argument);
+                    Engine.Frame(() => target.GetComponent<Slider>().value = Number(argument));
                     break;
             }
         }
@@ -137,7 +145,7 @@ namespace UnityEngine
 
         private static string Path(Transform t) => t.parent == null ? t.gameObject.name : Path(t.parent) + "/" + t.gameObject.name;
 
-        /// <summary>Prints every active object that shows something: text, button, toggle, slider, sprite, playing audio, an animator away from its default state.</summary>
+        /// <summary>Prints every active object that shows something: text, button, toggle, slider, sprite, playing audio, an animator away from its default state, a shown skeleton's skin, a volume's saturation, a forced camera ratio.</summary>
         public static void Show(GameObject root, TextWriter output)
         {
             var objects = root == null ? Ordered() : root.transform.Hierarchy().Select(t => t.gameObject);
@@ -177,6 +185,15 @@ namespace UnityEngine
                             break;
                         case Animator animator when animator.runtimeAnimatorController is AnimatorController controller && animator.currentState != controller.defaultState:
                             shown.Add($"({animator.currentState})");
+                            break;
+                        case Spine.Unity.SkeletonMecanim skeleton when skeleton.Skeleton.Skin != null && skeleton.GetComponent<MeshRenderer>() is { enabled: true }:
+                            shown.Add($"[skin {skeleton.Skeleton.Skin}]");
+                            break;
+                        case Rendering.Volume volume when volume.profile != null && volume.profile.TryGet(out Rendering.Universal.ColorAdjustments colors):
+                            shown.Add($"[saturation {colors.saturation.value.ToString(CultureInfo.InvariantCulture)}]");
+                            break;
+                        case AutoLetterbox.ForceCameraRatio ratio:
+                            shown.Add($"[ratio {ratio.ratio.x}:{ratio.ratio.y}]");
                             break;
                     }
                 }

@@ -78,7 +78,10 @@ namespace UnityEngine
         public static string productName { get; set; } = "";
         public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
         public static string persistentDataPath => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), productName);
-        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
+        /// <summary>The language of the system's culture (LANG), Unknown when it has none of Unity's names.</summary>
+        public static SystemLanguage systemLanguage =>
+            Enum.TryParse(System.Globalization.CultureInfo.CurrentUICulture.TwoLetterISOLanguageName is var code && code.Length == 2
+                ? System.Globalization.CultureInfo.GetCultureInfo(code).EnglishName : "", out SystemLanguage language) ? language : SystemLanguage.Unknown;
         public static void Quit() => Engine.QuitRequested = true;
     }
 

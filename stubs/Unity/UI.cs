@@ -156,7 +156,17 @@ namespace UnityEngine.EventSystems
             {
                 var handlers = t.gameObject.GetComponents<T>().Where(h => !(h is Behaviour b) || b.isActiveAndEnabled).ToList();
                 if (handlers.Count == 0) continue;
-                foreach (var handler in handlers) call(handler, data);
+                foreach (var handler in handlers)
+                {
+                    try
+                    {
+                        call(handler, data);
+                    }
+                    catch (Exception e)
+                    {
+                        Debug.LogException(e);
+                    }
+                }
                 return t.gameObject;
             }
             return null;

@@ -52,6 +52,7 @@ public class OrderAbility : Ability
         if (customer.CurOrder.Type == CustomerType.RICH_UNCLE)
         {
             customer.CurOrder.FulfillOrder(0);
+            customer.ShouldEat = true;
             customer.OrderVisuals.UpdateRichmanCounter(customer.CurOrder.FoodOrderCount(), true);
         }
         else

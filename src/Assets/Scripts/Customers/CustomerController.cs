@@ -303,8 +303,8 @@ public class CustomerController : MonoBehaviour
         _stateMachine.AddTransition(initOrder, _waitOrder, () => initOrder.ShouldWait);
         _stateMachine.AddTransition(_waitOrder, eating, () => ShouldEat);
         _stateMachine.AddTransition(_waitOrder, leaving, () => _waitOrder.ShouldLeave);
-        _stateMachine.AddTransition(leaving, disabled, () => leaving.LeaveAnimEnded);
         _stateMachine.AddTransition(leaving, _tipping, () => CurOrder?.Type == CustomerType.RICH_UNCLE && leaving.LeaveAnimEnded);
+        _stateMachine.AddTransition(leaving, disabled, () => leaving.LeaveAnimEnded);
         _stateMachine.AddTransition(eating, _waitOrder, () => eating.ShouldKeepWaiting);
         _stateMachine.AddTransition(eating, completingOrder, () => eating.ShouldCompleteOrder && !ShouldEat);
         _stateMachine.AddTransition(completingOrder, _tipping, () => completingOrder.ShouldTip);

@@ -31,7 +31,7 @@ public class RestaurantVisuals : MonoBehaviour
 
         foreach (var upgradable in _upgradables)
         {
-            upgradable.Set(1);
+            upgradable.Set(data.Item3);
         }
     }
 }
