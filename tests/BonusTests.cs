@@ -1,12 +1,11 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Runtime.Serialization.Formatters.Binary;
 using Xunit;
+using static Game;
 
 public class BonusTests
 {
-    private static readonly string[] NewBob = { "wait 10", "type NameField Bob", "click NewPlayerMenu/OK", "click DifficultyMenu/OK", "wait 1" };
 
     /// <summary>A new player's first Play: the start comic clicked through, level 1 begins.</summary>
     private static readonly string[] FirstPlay = { "click MainMenu/Play", "wait 1.5", "click ComicsMenu", "click ComicsMenu", "click ComicsMenu", "wait 2" };
@@ -16,8 +15,6 @@ public class BonusTests
         "click Table1", "wait 35", "click HUD/AdvanceMarker", "wait 40" };
 
     private static readonly string[] Keys = { "ACH_STARS", "HOB_1", "ACH_CUSTOMERS", "ACH_GREEN", "ACH_MONEY", "ACH_FINISH", "ACH_ALL_HOBS" };
-
-    private static string[] Commands(params object[] parts) => parts.SelectMany(p => p as string[] ?? new[] { (string)p }).ToArray();
 
     /// <summary>A new player Bob, then the commands from the main menu (with a Documents folder, as a user's home has).</summary>
     private static string FromMainMenu(Game game, params object[] commands)
@@ -29,29 +26,12 @@ public class BonusTests
     /// <summary>Bob's saved profile as earlier play left it (the start comic seen), then his achievements board.</summary>
     private static string Board(Game game, Action<Profile> played, params string[] commands)
     {
-        game.Run(Commands(NewBob, "quit"));
-        string path = Path.Combine(game.ProfilesPath, "Bob.profile");
-        Profile profile;
-        using (var file = File.OpenRead(path)) profile = (Profile)new BinaryFormatter().Deserialize(file);
-        profile.SavePersistentData("StartComic", 1);
-        played(profile);
-        using (var file = File.Create(path)) new BinaryFormatter().Serialize(file, profile);
+        game.Played(played);
         return game.Run(Commands("wait 10", "click MainMenu/Play", "wait 1", "click RestaurantSelectMenu/Achievements", "wait 2", "show BlackboardMenu",
             commands, "quit"));
     }
 
     private static string Item(int index, string key, bool achieved) => $"BlackboardMenu(Clone)/Item{index + 1}: <{key} {(achieved ? "chalk" : "empty")}>";
-
-    private static void InOrder(string output, params string[] lines)
-    {
-        int at = 0;
-        foreach (var line in lines)
-        {
-            int found = output.IndexOf(line, at, StringComparison.Ordinal);
-            Assert.True(found >= 0, $"not shown (in order): {line}\n{output}");
-            at = found + line.Length;
-        }
-    }
 
     [Fact]
     public void HelpPagesShowTheirSubheaderAndEntriesAndNextAndPrevGoRound()

@@ -1,29 +1,23 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Runtime.Serialization.Formatters.Binary;
 using System.Text.RegularExpressions;
 using Xunit;
+using static Game;
 
 /// <summary>In a level: customer types, abilities, music box, tooltips, moves, tutorials, hidden object, looks (levels 3 to 5 of restaurant 1).</summary>
 public class InLevelTests
 {
     private const int TutorialLevel = 3, TypesLevel = 4, AbilitiesLevel = 5;
 
-    private static string[] Commands(params object[] parts) => parts.SelectMany(p => p is object[] list ? Commands(list) : new[] { (string)p }).ToArray();
-
     /// <summary>Bob's saved profile (made at his first start) as if he had played up to the level, with the tutorial on or off and the given changes.</summary>
     private static void Bob(Game game, int level, bool tutorial, Action<Profile> played = null)
     {
-        string path = Path.Combine(game.ProfilesPath, "Bob.profile");
-        if (!File.Exists(path)) game.Run("wait 10", "type NameField Bob", "click NewPlayerMenu/OK", "click DifficultyMenu/OK", "wait 1", "quit");
-        Profile profile;
-        using (var file = File.OpenRead(path)) profile = (Profile)new BinaryFormatter().Deserialize(file);
-        profile.SavePersistentData("StartComic", 1);
-        profile.SavePersistentData("current_level", level - 1);
-        profile.SavePersistentData("tutorial", tutorial ? 1 : 0);
-        played?.Invoke(profile);
-        using (var file = File.Create(path)) new BinaryFormatter().Serialize(file, profile);
+        game.Played(profile =>
+        {
+            profile.SavePersistentData("current_level", level - 1);
+            profile.SavePersistentData("tutorial", tutorial ? 1 : 0);
+            played?.Invoke(profile);
+        });
     }
 
     /// <summary>From the start to the level's first seconds: Play, its button, the shop's Play, the brief's Play.</summary>
@@ -36,26 +30,9 @@ public class InLevelTests
         return game.Run(Commands(Start(level), commands, "quit"));
     }
 
-    private static void InOrder(string output, params string[] lines)
-    {
-        int at = 0;
-        foreach (var line in lines)
-        {
-            int found = output.IndexOf(line, at, StringComparison.Ordinal);
-            Assert.True(found >= 0, $"not shown (in order): {line}\n{output}");
-            at = found + line.Length;
-        }
-    }
-
     /// <summary>The patience bar's values shown for the table, in order.</summary>
     private static double[] Patience(string output, string table) => Regex.Matches(output, table + @"/OrderVisuals/Patience: \[slider ([\d.]+)\]")
         .Select(m => double.Parse(m.Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
-
-    private static float? Saved(Game game, string key)
-    {
-        using var file = File.OpenRead(Path.Combine(game.ProfilesPath, "Bob.profile"));
-        return ((Profile)new BinaryFormatter().Deserialize(file)).GetPersistentData(key);
-    }
 
     [Fact]
     public void AirheadHidesItsOrderWhileYellowAndRichUncleEatsOneFoodAtATimeAndTipsWhenLeavingPartlyServed()
@@ -189,7 +166,7 @@ public class InLevelTests
             "InfoBottom/Text: \"An ability is charged: click it to use it.\"", "OrderAbility: <OrderAbility> [button disabled]");
         Assert.Single(Regex.Matches(output, "A red customer"));
         Assert.DoesNotContain("HUD/Tutorial/", output.Substring(output.LastIndexOf("TimerView")));
-        Assert.All(new[] { "OVERSEER_HOB", "OVERSEER_BURNT", "OVERSEER_RED", "OVERSEER_ABILITY" }, key => Assert.Equal(1, Saved(game, key)));
+        Assert.All(new[] { "OVERSEER_HOB", "OVERSEER_BURNT", "OVERSEER_RED", "OVERSEER_ABILITY" }, key => Assert.Equal(1, game.Saved().GetPersistentData(key)));
     }
 
     [Fact]
@@ -197,7 +174,7 @@ public class InLevelTests
     {
         using var game = new Game();
         string found = Play(game, TypesLevel, false, "show HOB_1", "click HOB_1", "show SoundManager", "wait 1", "show HOB_1");
-        float? saved = Saved(game, "HOB_1");
+        float? saved = game.Saved().GetPersistentData("HOB_1");
         string next = game.Run(Commands(Start(TypesLevel), "show HUD/LevelNumber", "show HOB_1", "click HUD/Pause", "wait 1", "click PauseMenu/LevelSelect", "wait 1",
             "click PromptMenu/Yes", "wait 3", "show LevelSelectMenu1/Level4", "show LevelSelectMenu1/Level5", "quit"));
 

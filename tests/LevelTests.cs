@@ -1,8 +1,7 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Runtime.Serialization.Formatters.Binary;
 using Xunit;
+using static Game;
 
 public class LevelTests
 {
@@ -20,23 +19,6 @@ public class LevelTests
             "click Options", "wait 1", "click Settings", "wait 1", "click SettingsMenu/Tutorial", "click SettingsMenu/Accept", "wait 1", "click MiscellaneousMenu/Back", "wait 1",
             "click MainMenu/Play", "wait 1.5", "click ComicsMenu", "click ComicsMenu", "click ComicsMenu", "wait 2",
         }.Concat(commands).Append("quit").SelectMany(c => c as string[] ?? new[] { (string)c }).ToArray());
-
-    private static float? Saved(Game game, string key)
-    {
-        using var file = File.OpenRead(Path.Combine(game.ProfilesPath, "Bob.profile"));
-        return ((Profile)new BinaryFormatter().Deserialize(file)).GetPersistentData(key);
-    }
-
-    private static void InOrder(string output, params string[] lines)
-    {
-        int at = 0;
-        foreach (var line in lines)
-        {
-            int found = output.IndexOf(line, at, StringComparison.Ordinal);
-            Assert.True(found >= 0, $"not shown (in order): {line}\n{output}");
-            at = found + line.Length;
-        }
-    }
 
     [Fact]
     public void LevelStartsWithItsMusicHudAndDialogueThenCustomersArriveAndOrder()
@@ -108,8 +90,8 @@ public class LevelTests
         InOrder(output, "LevelEndMenu(Clone)/Background: <Won>", "Header: \"Level complete!\"", "Earned: \"Earned: <sprite=\"coin\" index=0> 24\"",
             "Star1: <StarOn>", "Star2: <StarOff>", "Star3: <StarOff>", "playing restaurant1", "Dialogue/BelmeraSays", "Header: \"Level failed\"",
             "LevelSelectMenu1(Clone)/Level1: <LevelPlayed> [button]", "Level1/Stars/Star1: <Star>", "Level2: <LevelCurrent> [button]", "playing menu");
-        Assert.Equal(24, Saved(game, "Balance"));
-        Assert.Equal(1, Saved(game, "current_level"));
+        Assert.Equal(24, game.Saved().GetPersistentData("Balance"));
+        Assert.Equal(1, game.Saved().GetPersistentData("current_level"));
     }
 
     [Fact]
@@ -182,6 +164,6 @@ public class LevelTests
         InOrder(output, "LevelEndMenu(Clone)/Background: <Lost>", "Star1: <StarOff>", "LevelSelectMenu1(Clone)/Level1: <LevelCurrent> [button]",
             "Level2: <LevelLocked> [button disabled]");
         Assert.DoesNotContain("Level1/Stars/Star1", output);
-        Assert.Equal(0, Saved(game, "current_level"));
+        Assert.Equal(0, game.Saved().GetPersistentData("current_level"));
     }
 }

@@ -1,7 +1,7 @@
 using System.IO;
 using System.Linq;
-using System.Runtime.Serialization.Formatters.Binary;
 using Xunit;
+using static Game;
 
 public class ProfileTests
 {
@@ -10,14 +10,6 @@ public class ProfileTests
     public static string[] NewPlayer(string name) =>
         new[] { "type NameField " + name, "click NewPlayerMenu/OK", "wait 1", "click DifficultyMenu/OK", "wait 1" };
 
-    public static string[] Commands(params object[] parts) =>
-        parts.SelectMany(p => p as string[] ?? new[] { (string)p }).ToArray();
-
-    public static Profile Load(Game game, string name)
-    {
-        using var file = File.OpenRead(Path.Combine(game.ProfilesPath, name + ".profile"));
-        return (Profile)new BinaryFormatter().Deserialize(file);
-    }
 
     [Fact]
     public void NewPlayerGetsAFilteredNameAndTheStartValues()
@@ -32,7 +24,7 @@ public class ProfileTests
         Assert.Contains("Hello, Bob1!", output);
         Assert.Contains("DifficultyMenu(Clone)/Timed: [toggle on]", output);
         Assert.True(File.Exists(Path.Combine(game.ProfilesPath, "profiles.collection")));
-        var profile = Load(game, "Bob1");
+        var profile = game.Saved("Bob1");
         Assert.Equal(new float?[] { 0, 0, 1, 0, 1, 1 },
             new[] { "current_restaurant", "current_level", "available_restaurants", "Balance", "tutorial", "timer" }.Select(profile.GetPersistentData));
         Assert.Equal(48, profile.LevelScoreDataCollection.Count(l => l.Stars == -1));
@@ -57,7 +49,7 @@ public class ProfileTests
 
         Assert.Contains("DifficultyMenu(Clone)/Untimed: [toggle on]", output);
         Assert.Contains("DifficultyMenu(Clone)/Timed: [toggle off]", output);
-        Assert.Equal(0, Load(game, "Ann").GetPersistentData("timer"));
+        Assert.Equal(0, game.Saved("Ann").GetPersistentData("timer"));
     }
 
     [Fact]
@@ -112,10 +104,10 @@ public class ProfileTests
         string[] open = { "click Options", "wait 1", "click Settings", "wait 1" };
         game.Run(Commands(Splash, NewPlayer("Ann"), open, "slide SettingsMenu/Sound 0.5", "click SettingsMenu/Fullscreen", "click Cursor",
             "click SettingsMenu/Accept", "wait 1", "quit"));
-        var accepted = Load(game, "Ann");
+        var accepted = game.Saved("Ann");
         string output = game.Run(Commands(Splash, open, "slide SettingsMenu/Music 0.2", "click SettingsMenu/Tutorial", "click SettingsMenu/Fullscreen",
             "click SettingsMenu/Cancel", "wait 1", open, "show SettingsMenu", "quit"));
-        var cancelled = Load(game, "Ann");
+        var cancelled = game.Saved("Ann");
 
         Assert.Equal((0.5f, false, true), (accepted.SoundVolume, accepted.Fullscreen, accepted.SystemCursor));
         Assert.Equal((1f, false, 1f), (cancelled.MusicVolume, cancelled.Fullscreen, cancelled.GetPersistentData("tutorial")));

@@ -1,43 +1,15 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Runtime.Serialization.Formatters.Binary;
 using Xunit;
+using static Game;
 
 public class RestaurantSelectTests
 {
-    private static readonly string[] NewBob = { "wait 10", "type NameField Bob", "click NewPlayerMenu/OK", "click DifficultyMenu/OK", "wait 1" };
-
-    private static string[] Commands(params object[] parts) => parts.SelectMany(p => p as string[] ?? new[] { (string)p }).ToArray();
-
-    /// <summary>Bob's first start; then his saved profile as earlier play left it (the start comic seen, and the given changes); then the commands, from Play.</summary>
+    /// <summary>Bob's saved profile as earlier play left it, then the commands, from Play.</summary>
     private static string Returning(Game game, Action<Profile> played, params string[] commands)
     {
-        game.Run(Commands(NewBob, "quit"));
-        string path = Path.Combine(game.ProfilesPath, "Bob.profile");
-        Profile profile;
-        using (var file = File.OpenRead(path)) profile = (Profile)new BinaryFormatter().Deserialize(file);
-        profile.SavePersistentData("StartComic", 1);
-        played?.Invoke(profile);
-        using (var file = File.Create(path)) new BinaryFormatter().Serialize(file, profile);
+        game.Played(played);
         return game.Run(Commands("wait 10", "click MainMenu/Play", "wait 1", commands, "quit"));
-    }
-
-    private static float? Saved(Game game, string key)
-    {
-        using var file = File.OpenRead(Path.Combine(game.ProfilesPath, "Bob.profile"));
-        return ((Profile)new BinaryFormatter().Deserialize(file)).GetPersistentData(key);
-    }
-
-    private static void InOrder(string output, params string[] lines)
-    {
-        int at = 0;
-        foreach (var line in lines)
-        {
-            int found = output.IndexOf(line, at, StringComparison.Ordinal);
-            Assert.True(found >= 0, $"not shown (in order): {line}\n{output}");
-            at = found + line.Length;
-        }
     }
 
     [Fact]
@@ -64,7 +36,7 @@ public class RestaurantSelectTests
             "RestaurantSelectMenu(Clone)/BonusContentPanel/Header: \"Bonus content", "LevelSelectMenu4(Clone)/Level1: <LevelLocked> [button disabled]",
             "Background: <Restaurant1Background>", "not found: BonusContentPanel",
             "Background: <Restaurant2Background>", "LevelSelectMenu2(Clone)/Level1: <LevelLocked> [button disabled]");
-        Assert.Equal(1, Saved(game, "current_restaurant"));
+        Assert.Equal(1, game.Saved().GetPersistentData("current_restaurant"));
     }
 
     [Fact]
@@ -141,7 +113,7 @@ public class RestaurantSelectTests
 
         Assert.Contains("ComicsMenu(Clone)/Frame: <StartComicFrame1>", first);
         InOrder(second, "not found: ComicsMenu", "Level1: <LevelCurrent> [button]");
-        Assert.Equal(1, Saved(game, "StartComic"));
+        Assert.Equal(1, game.Saved().GetPersistentData("StartComic"));
     }
 
     [Fact]

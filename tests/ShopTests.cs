@@ -1,8 +1,7 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Runtime.Serialization.Formatters.Binary;
 using Xunit;
+using static Game;
 
 public class ShopTests
 {
@@ -16,11 +15,6 @@ public class ShopTests
 
     private static string Run(Game game, params string[] commands) => game.Run(Won.Concat(commands).Append("quit").ToArray());
 
-    private static Profile Saved(Game game)
-    {
-        using var file = File.OpenRead(Path.Combine(game.ProfilesPath, "Bob.profile"));
-        return (Profile)new BinaryFormatter().Deserialize(file);
-    }
 
     [Fact]
     public void ShopListsTheUpgradesTheLevelAllowsWithTheFirstSelectedAndHoverShowsTheNextTier()
@@ -47,7 +41,7 @@ public class ShopTests
         using var game = new Game();
         string output = Run(game, "click Level2", "wait 1", "click UpgradeShopMenu1/Buy", "wait 1", "show UpgradeShopMenu1/Balance",
             "show UpgradeShopMenu1/Cost", "show UpgradeShopMenu1/Buy", "click Upgrade2", "click UpgradeShopMenu1/Buy", "show UpgradeShopMenu1/Cost");
-        var profile = Saved(game);
+        var profile = game.Saved();
 
         Assert.Contains("Balance: \"<sprite=\"coinwindow\" index=0>  4\"", output);
         Assert.Contains("Cost: \"Fully upgraded\"", output);
@@ -100,7 +94,7 @@ public class ShopTests
         Assert.Contains("InfoBottom/Text: \"Machines make food faster.\"", steps[2]);
         Assert.Contains("InfoBottom/Text: \"Buy an upgrade when you have enough coins.\"", steps[3]);
         Assert.Contains("AdvanceMarker: <AdvanceMarker>", steps[3]);
-        Assert.True(Saved(game).LevelScoreDataCollection.Single(l => l.Restaurant == 0 && l.Level == 0).TutorialCompleted);
+        Assert.True(game.Saved().LevelScoreDataCollection.Single(l => l.Restaurant == 0 && l.Level == 0).TutorialCompleted);
 
         string closed = game.Run("wait 10", "click MainMenu/Play", "wait 1.5", "click Level1", "wait 1", "click UpgradeShopMenu1/Play", "wait 1",
             "click LevelBriefMenu/Play", "wait 2.5", "click Skipper", "click Skipper", "wait 80", "click LevelEndMenu/Back", "wait 2", "show ShopTutorial", "quit");
