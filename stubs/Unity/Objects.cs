@@ -28,7 +28,6 @@ namespace UnityEngine
             }
         }
 
-        public int GetInstanceID() => _id;
 
         public static bool operator ==(Object a, Object b)
         {
@@ -50,20 +49,11 @@ namespace UnityEngine
 
         public static void Destroy(Object obj, float t = 0f) => Engine.QueueDestroy(obj);
 
-        public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
 
-        public static void DontDestroyOnLoad(Object obj) { }
 
         public static T Instantiate<T>(T original) where T : Object => Cloner.Instantiate(original, null);
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object => Cloner.Instantiate(original, parent);
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent = null) where T : Object
-        {
-            var clone = Cloner.Instantiate(original, parent);
-            Cloner.TransformOf(clone).position = position;
-            return clone;
-        }
 
         public static T FindObjectOfType<T>(bool includeInactive = false) where T : Object => FindObjectsOfType<T>(includeInactive).FirstOrDefault();
 
@@ -130,7 +120,6 @@ namespace UnityEngine
             Engine.Refresh(this);
         }
 
-        public bool CompareTag(string t) => tag == t;
 
         internal void Attach(Component c)
         {
@@ -175,7 +164,6 @@ namespace UnityEngine
 
         public IEnumerator GetEnumerator() => transform.GetEnumerator();
 
-        public static GameObject Find(string name) => Engine.SceneObjects().FirstOrDefault(go => go.activeInHierarchy && go.name == name);
     }
 
     public class Component : Object
@@ -216,7 +204,6 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public bool CompareTag(string t) => _gameObject.CompareTag(t);
     }
 
     public class Behaviour : Component
@@ -291,10 +278,6 @@ namespace UnityEngine
 
         public Vector3 localPosition { get; set; }
         public Vector3 localScale { get; set; } = Vector3.one;
-        public Quaternion rotation { get; set; } = Quaternion.identity;
-        public Quaternion localRotation { get; set; } = Quaternion.identity;
-        public Vector3 eulerAngles { get; set; }
-        public Vector3 localEulerAngles { get; set; }
 
         public Vector3 position
         {
@@ -332,29 +315,8 @@ namespace UnityEngine
         public Transform GetChild(int index) => _children[index];
         public int GetSiblingIndex() => _parent == null ? 0 : _parent._children.IndexOf(this);
 
-        public void SetSiblingIndex(int index)
-        {
-            if (_parent == null) return;
-            _parent._children.Remove(this);
-            _parent._children.Insert(Math.Clamp(index, 0, _parent._children.Count), this);
-        }
-
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-
-        public Transform Find(string n)
-        {
-            var parts = n.Split('/');
-            Transform t = this;
-            foreach (var part in parts)
-            {
-                t = t?._children.FirstOrDefault(c => c.gameObject.name == part);
-            }
-            return t;
-        }
 
         public Vector3 InverseTransformPoint(Vector3 p) => p - position;
-        public Vector3 TransformPoint(Vector3 p) => p + position;
 
         public IEnumerator GetEnumerator() => _children.ToList().GetEnumerator();
 
@@ -379,8 +341,6 @@ namespace UnityEngine
         }
 
         public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
-        public Vector2 anchorMin { get; set; }
-        public Vector2 anchorMax { get; set; }
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
         public Rect rect => new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y);
 

@@ -43,7 +43,7 @@ namespace UnityEngine
             get
             {
                 var cameras = FindObjectsOfType<Camera>().Where(c => c.enabled).ToList();
-                return cameras.FirstOrDefault(c => c.CompareTag("MainCamera")) ?? cameras.FirstOrDefault();
+                return cameras.FirstOrDefault(c => c.tag == "MainCamera") ?? cameras.FirstOrDefault();
             }
         }
 

@@ -19,7 +19,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float realtimeSinceStartup => unscaledTime;
         public static float fixedDeltaTime { get; set; } = Engine.FrameTime;
         public static int frameCount { get; private set; }
 
@@ -47,7 +46,6 @@ namespace UnityEngine
         private static readonly bool[] _mouseDown = new bool[3];
         private static KeyCode _keyDown;
 
-        public static Vector3 mousePosition { get; set; }
 
         public static bool GetMouseButtonDown(int button) => _mouseDown[button];
         public static bool GetKeyDown(KeyCode key) => _keyDown == key;
@@ -144,7 +142,6 @@ namespace UnityEngine
     public static class Random
     {
         private static System.Random _random = new System.Random();
-        public static void InitState(int seed) => _random = new System.Random(seed);
         public static int Range(int minInclusive, int maxExclusive) => maxExclusive <= minInclusive ? minInclusive : _random.Next(minInclusive, maxExclusive);
         public static float Range(float minInclusive, float maxInclusive) => minInclusive + (float)_random.NextDouble() * (maxInclusive - minInclusive);
         public static float value => (float)_random.NextDouble();

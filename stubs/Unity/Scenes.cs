@@ -18,14 +18,6 @@ namespace UnityEngine.SceneManagement
 
         public string name => Data?.Name;
         public bool isLoaded => Data != null && Data.Loaded;
-        public int buildIndex => Data?.BuildIndex ?? -1;
-        public bool IsValid() => Data != null;
-        public GameObject[] GetRootGameObjects()
-        {
-            var self = this;
-            return Object.FindObjectsOfType<GameObject>(true).Where(go => go.scene == self && go.transform.parent == null).ToArray();
-        }
-
         public bool Equals(Scene other) => Data == other.Data;
         public override bool Equals(object obj) => obj is Scene s && Equals(s);
         public override int GetHashCode() => Data?.GetHashCode() ?? 0;
@@ -65,17 +57,7 @@ namespace UnityEngine.SceneManagement
         /// <summary>Stand-in only: the host registers the builder that makes a scene's objects.</summary>
         public static void RegisterScene(string name, Action build) => _builders[name] = (_builders.Count, build);
 
-        public static int sceneCount => _loaded.Count;
-        public static Scene GetSceneAt(int index) => new Scene(_loaded[index]);
         public static Scene GetSceneByName(string name) => new Scene(_loaded.FirstOrDefault(s => s.Name == name));
-        public static Scene GetActiveScene() => FirstLoaded;
-
-        /// <summary>Loads at once (as Unity's LoadScene does at the end of the frame).</summary>
-        public static void LoadScene(string name, LoadSceneMode mode = LoadSceneMode.Single)
-        {
-            var op = new AsyncOperation();
-            Load(name, mode, op);
-        }
 
         public static AsyncOperation LoadSceneAsync(string name, LoadSceneMode mode = LoadSceneMode.Single)
         {

@@ -10,10 +10,8 @@ namespace TMPro
     public class TMP_Text : MaskableGraphic
     {
         [SerializeField] private string _text = "";
-        [SerializeField] private float _fontSize = 36;
 
         public virtual string text { get => _text; set => _text = value ?? ""; }
-        public float fontSize { get => _fontSize; set => _fontSize = value; }
     }
 
     public class TextMeshProUGUI : TMP_Text { }

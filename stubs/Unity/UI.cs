@@ -128,12 +128,7 @@ namespace UnityEngine.EventSystems
     public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
     public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
 
-    public class BaseEventData
-    {
-        public GameObject selectedObject { get; set; }
-    }
-
-    public class PointerEventData : BaseEventData
+    public class PointerEventData
     {
         public enum InputButton { Left = 0, Right = 1, Middle = 2 }
 
@@ -187,13 +182,8 @@ namespace UnityEngine.EventSystems
 
 namespace UnityEngine
 {
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
-
     public class Canvas : Behaviour
     {
-        [SerializeField] private int _sortingOrder;
-        public int sortingOrder { get => _sortingOrder; set => _sortingOrder = value; }
-        public RenderMode renderMode { get; set; }
         public static void ForceUpdateCanvases() { }
     }
 
@@ -234,13 +224,10 @@ namespace UnityEngine.UI
         [SerializeField] private Sprite _sprite;
         [SerializeField] private float _fillAmount = 1f;
         [SerializeField] private Type _type;
-        [SerializeField] private bool _preserveAspect;
 
         public Sprite sprite { get => _sprite; set => _sprite = value; }
-        public Sprite overrideSprite { get => _sprite; set => _sprite = value; }
         public float fillAmount { get => _fillAmount; set => _fillAmount = Mathf.Clamp01(value); }
         public Type type { get => _type; set => _type = value; }
-        public bool preserveAspect { get => _preserveAspect; set => _preserveAspect = value; }
         public float alphaHitTestMinimumThreshold { get; set; }
 
         public override void SetNativeSize()
@@ -280,7 +267,6 @@ namespace UnityEngine.UI
         [SerializeField] private Sprite _disabledSprite;
 
         public bool interactable { get => _interactable; set => _interactable = value; }
-        public Graphic targetGraphic { get => _targetGraphic; set => _targetGraphic = value; }
         public Image image { get => _targetGraphic as Image ?? GetComponent<Image>(); set => _targetGraphic = value; }
 
         public SpriteState spriteState
@@ -402,16 +388,7 @@ namespace UnityEngine.UI
             }
         }
 
-        public bool AnyTogglesOn() => _toggles.Any(t => t.isOn);
         public IEnumerable<Toggle> ActiveToggles() => _toggles.Where(t => t.isOn);
-        public void SetAllTogglesOff(bool sendCallback = true)
-        {
-            foreach (var t in _toggles.ToList())
-            {
-                if (sendCallback) t.isOn = false;
-                else t.SetIsOnWithoutNotify(false);
-            }
-        }
     }
 
     public class Slider : Selectable
@@ -421,14 +398,12 @@ namespace UnityEngine.UI
 
         [SerializeField] private float _minValue;
         [SerializeField] private float _maxValue = 1f;
-        [SerializeField] private bool _wholeNumbers;
         [SerializeField] private float _value;
         [SerializeField] private SliderEvent _onValueChanged = new SliderEvent();
 
         public SliderEvent onValueChanged { get => _onValueChanged; set => _onValueChanged = value; }
         public float minValue { get => _minValue; set => _minValue = value; }
         public float maxValue { get => _maxValue; set => _maxValue = value; }
-        public bool wholeNumbers { get => _wholeNumbers; set => _wholeNumbers = value; }
 
         public float value
         {
@@ -436,18 +411,10 @@ namespace UnityEngine.UI
             set => Set(value, true);
         }
 
-        public float normalizedValue
-        {
-            get => Mathf.InverseLerp(_minValue, _maxValue, _value);
-            set => this.value = Mathf.Lerp(_minValue, _maxValue, value);
-        }
-
-        public void SetValueWithoutNotify(float input) => Set(input, false);
 
         private void Set(float input, bool notify)
         {
             float v = Mathf.Clamp(input, _minValue, _maxValue);
-            if (_wholeNumbers) v = Mathf.Round(v);
             if (v == _value) return;
             _value = v;
             if (notify) _onValueChanged.Invoke(v);
@@ -461,7 +428,6 @@ namespace UnityEngine.UI
         public RectTransform content { get => _content; set => _content = value; }
         public Scrollbar verticalScrollbar { get => _verticalScrollbar; set => _verticalScrollbar = value; }
         public float verticalNormalizedPosition { get; set; } = 1f;
-        public float horizontalNormalizedPosition { get; set; }
         public void Rebuild(CanvasUpdate executing) { }
     }
 
