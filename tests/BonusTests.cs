@@ -156,4 +156,33 @@ public class BonusTests
 
         InOrder(output, Keys.Select((key, i) => Item(i, key, reached)).ToArray());
     }
+
+    [Fact]
+    public void BonusUnlockAlertShowsOnceWhenTheFourthRestaurantIsAvailableAndAClickHidesIt()
+    {
+        using var game = new Game();
+        game.Played(profile =>
+        {
+            profile.SavePersistentData("available_restaurants", 4);
+            profile.SavePersistentData("current_restaurant", 2);
+        });
+        string[] fourth = { "wait 10", "click MainMenu/Play", "wait 1", "click Next", "wait 2" };
+        string output = game.Run(Commands(fourth, "show BonusUnlockAlert", "show BonusContentPanel", "click BonusUnlockAlert", "show BonusUnlockAlert", "quit"));
+        string again = game.Run(Commands(fourth, "click Prev", "wait 2", "click Next", "wait 2", "show BonusUnlockAlert", "quit"));
+
+        InOrder(output, "BonusUnlockAlert: <BonusUnlocked>", "not found: BonusContentPanel");
+        Assert.Single(output.Split("<BonusUnlocked>").Skip(1));
+        Assert.DoesNotContain("<BonusUnlocked>", again);
+    }
+
+    [Fact]
+    public void CheatsUnlockTheNextLevelInTheLevelSelect()
+    {
+        using var game = new Game();
+        game.Played();
+        string output = game.Run("wait 10", "click MainMenu/Play", "wait 1", "show LevelSelectMenu1/Level2", "click Cheats/UnlockLevel", "show LevelSelectMenu1/Level2", "quit");
+
+        InOrder(output, "Level2: <LevelLocked> [button disabled]", "Level2: <LevelCurrent> [button]");
+        Assert.Equal(1, game.Saved().GetPersistentData("current_level"));
+    }
 }

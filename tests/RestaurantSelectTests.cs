@@ -126,4 +126,25 @@ public class RestaurantSelectTests
 
         InOrder(output, "not found: ComicsMenu", "LevelSelectMenu1(Clone)/Level1: <LevelCurrent> [button]");
     }
+
+    [Fact]
+    public void TheComicSetAfterAFinishedLevelPlaysOnceAndItsEndMovesToTheNextRestaurant()
+    {
+        using var game = new Game();
+        game.Played(profile =>
+        {
+            profile.SavePersistentData("current_level", 11);
+            profile.SavePersistentData("tutorial", 0);
+        });
+        string[] level12 = { "click Level12", "wait 1", "click UpgradeShopMenu1/Play", "wait 1", "click LevelBriefMenu/Play", "wait 3" };
+        string output = game.Run(Commands("wait 10", "click MainMenu/Play", "wait 1", level12, "click Dough", "wait 2", "click Oven", "wait 4",
+            "click OvenStash", "wait 0.5", "click Table1", "wait 110", "click LevelEndMenu/Back", "wait 3", "show ComicsMenu", "click ComicsMenu", "wait 3",
+            "show RestaurantSelectMenu/Background", "show LevelSelectMenu2/Level1", "quit"));
+        string again = game.Run(Commands("wait 10", "click MainMenu/Play", "wait 1", "click Prev", "wait 2", level12, "wait 110", "click LevelEndMenu/Back",
+            "wait 3", "show ComicsMenu", "quit"));
+
+        InOrder(output, "ComicsMenu(Clone)/Frame: <Restaurant1ComicFrame1>", "ComicsMenu(Clone)/Text: \"The first restaurant runs well. Time for the next one!\"",
+            "Background: <Restaurant2Background>", "LevelSelectMenu2(Clone)/Level1: <LevelCurrent> [button]");
+        Assert.Contains("not found: ComicsMenu", again);
+    }
 }
