@@ -15,15 +15,18 @@ public sealed class Game : IDisposable
 
     public int ExitCode { get; private set; }
 
+    /// <summary>The program's folder (with its StreamingAssets).</summary>
+    public string Folder { get; set; } = AppContext.BaseDirectory;
+
     /// <summary>Runs the commands, one a line, and returns what the program printed.</summary>
     public string Run(params string[] commands)
     {
-        var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Example.dll"))
+        var start = new ProcessStartInfo("dotnet", Path.Combine(Folder, "Example.dll"))
         {
             RedirectStandardInput = true,
             RedirectStandardOutput = true,
             RedirectStandardError = true,
-            WorkingDirectory = AppContext.BaseDirectory,
+            WorkingDirectory = Folder,
         };
         start.Environment["XDG_CONFIG_HOME"] = Home;
         start.Environment["HOME"] = Home;

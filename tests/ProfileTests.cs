@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using Xunit;
@@ -137,5 +138,22 @@ public class ProfileTests
         Assert.DoesNotContain("MainMenu", output);
         Assert.Equal(0, game.ExitCode);
         Assert.True(File.Exists(Path.Combine(game.ProfilesPath, "Ann.profile")));
+    }
+
+    [Fact]
+    public void WithASingleLocaleTheLanguageButtonHidesItself()
+    {
+        using var game = new Game();
+        game.Folder = Path.Combine(game.Home, "program");
+        foreach (var file in Directory.GetFiles(AppContext.BaseDirectory, "*", SearchOption.AllDirectories).Where(f => !f.EndsWith("Russian.csv")))
+        {
+            string copy = Path.Combine(game.Folder, Path.GetRelativePath(AppContext.BaseDirectory, file));
+            Directory.CreateDirectory(Path.GetDirectoryName(copy));
+            File.Copy(file, copy);
+        }
+        string output = game.Run(Commands(Splash, NewPlayer("Ann"), "show MainMenu", "quit"));
+
+        Assert.Contains("MainMenu(Clone)/Play", output);
+        Assert.DoesNotContain("MainMenu(Clone)/Language", output);
     }
 }
