@@ -14,10 +14,6 @@ namespace UnityEngine
     {
         private static readonly Dictionary<Type, FieldInfo[]> _fields = new Dictionary<Type, FieldInfo[]>();
 
-        internal static Type Concrete(Type type) => type;
-
-        internal static Transform TransformOf(Object o) => o is GameObject go ? go.transform : ((Component)o).transform;
-
         internal static T Instantiate<T>(T original, Transform parent) where T : Object
         {
             if (original is ScriptableObject so)

@@ -145,7 +145,7 @@ namespace UnityEngine
                     if (t != null && GetComponent(t) == null) AddComponent(t);
                 }
             }
-            var c = (Component)Activator.CreateInstance(Cloner.Concrete(type), true);
+            var c = (Component)Activator.CreateInstance(type, true);
             Attach(c);
             Engine.Refresh(this);
             return c;

@@ -40,8 +40,6 @@ namespace Spine.Unity
 
     public static class SkeletonExtensions
     {
-        public static Color GetColor(this Skeleton s) => new Color(s.R, s.G, s.B, s.A);
-
         public static void SetColor(this Skeleton skeleton, Color color)
         {
             skeleton.R = color.r;

@@ -1,6 +1,6 @@
 // Stand-in for DOTween (DG.Tweening): tweens change their target's value over their duration on
 // the frame loop (Engine.Ticked), with eases, loops (Restart, Yoyo, -1 for infinite), OnComplete,
-// rewind and kill by target, punch (back to the start value at its end) and sequences. Only what
+// rewind by target, punch (back to the start value at its end) and sequences. Only what
 // the scripts call. A tween whose target (a Unity Object) is destroyed stops.
 using System;
 using System.Collections.Generic;
@@ -142,12 +142,6 @@ namespace DG.Tweening
         public Sequence AppendCallback(TweenCallback callback)
         {
             _items.Add((_duration, null, callback));
-            return this;
-        }
-
-        public Sequence AppendInterval(float interval)
-        {
-            _duration += interval;
             return this;
         }
 
@@ -323,22 +317,6 @@ namespace DG.Tweening
         {
             var tweens = DOTween.Of(target).ToList();
             foreach (var t in tweens) t.Rewind();
-            return tweens.Count;
-        }
-
-        /// <summary>Kills the tweens of this target (completing them first if asked); returns how many.</summary>
-        public static int DOKill(this Component target, bool complete = false)
-        {
-            var tweens = DOTween.Of(target).ToList();
-            foreach (var t in tweens)
-            {
-                if (complete && !float.IsInfinity(t.FullDuration))
-                {
-                    t.Goto(t.FullDuration);
-                    Tween.Run(t._onComplete);
-                }
-                t._killed = true;
-            }
             return tweens.Count;
         }
     }

@@ -135,7 +135,6 @@ namespace UnityEngine.EventSystems
         public InputButton button { get; set; }
         public Vector2 position { get; set; }
         public GameObject pointerPress { get; set; }
-        public GameObject pointerEnter { get; set; }
     }
 
     public class EventSystem : MonoBehaviour
