@@ -55,7 +55,7 @@ public static partial class Menus
 
     private static HelpMenu Help()
     {
-        var menu = Menu<HelpMenu>("HelpMenu");
+        var menu = Menu<HelpMenu>("HelpMenu", coversMenusBelow: true);
         foreach (var type in Enum.GetValues<HelpType>()) Button(type.ToString(), menu, menu, nameof(HelpMenu.OpenHelpViewMenu), (int)type);
         Button("Back", menu, menu, nameof(HelpMenu.OnBackPressed));
         return menu;
@@ -63,7 +63,7 @@ public static partial class Menus
 
     private static HelpViewMenu HelpView(Data data)
     {
-        var menu = Menu<HelpViewMenu>("HelpViewMenu");
+        var menu = Menu<HelpViewMenu>("HelpViewMenu", coversMenusBelow: true);
         var scroll = Add<ScrollRect>("Scroll", menu);
         foreach (var type in data.HelpPages.Keys)
         {
@@ -84,7 +84,7 @@ public static partial class Menus
     /// <summary>The items are the menu's children in the descriptions' order; sibling 5 is not one (BlackboardItemView skips it).</summary>
     private static BlackboardMenu Board(Data data)
     {
-        var menu = Menu<BlackboardMenu>("BlackboardMenu");
+        var menu = Menu<BlackboardMenu>("BlackboardMenu", coversMenusBelow: true);
         for (int i = 0; i < Enum.GetValues<Rule>().Length; i++)
         {
             if (i == 5) Button("Back", menu, menu, nameof(BlackboardMenu.OnBackPressed));
@@ -102,7 +102,7 @@ public static partial class Menus
 
     private static BonusMenu Bonuses()
     {
-        var menu = Menu<BonusMenu>("BonusMenu");
+        var menu = Menu<BonusMenu>("BonusMenu", coversMenusBelow: true);
         Button("Soundtracks", menu, menu, nameof(BonusMenu.OpenSoundtracksMenu));
         Button("Wallpapers", menu, menu, nameof(BonusMenu.OpenWallpaperMenu));
         Button("Back", menu, menu, nameof(BonusMenu.OnBackPressed));
@@ -111,7 +111,7 @@ public static partial class Menus
 
     private static SoundtracksMenu Soundtracks(Data data)
     {
-        var menu = Menu<SoundtracksMenu>("SoundtracksMenu");
+        var menu = Menu<SoundtracksMenu>("SoundtracksMenu", coversMenusBelow: true);
         var buttons = data.Soundtracks.Select((clip, i) =>
         {
             Button("Save" + (i + 1), menu, menu, nameof(SoundtracksMenu.SaveTrack), i);
@@ -131,7 +131,7 @@ public static partial class Menus
 
     private static WallpaperMenu WallpaperList()
     {
-        var menu = Menu<WallpaperMenu>("WallpaperMenu");
+        var menu = Menu<WallpaperMenu>("WallpaperMenu", coversMenusBelow: true);
         for (int i = 0; i < Wallpapers; i++) Button($"Wallpaper{i + 1}", menu, menu, nameof(WallpaperMenu.OpenDownloadMenu), i);
         Button("Back", menu, menu, nameof(WallpaperMenu.OnBackPressed));
         return menu;
@@ -159,7 +159,7 @@ public static partial class Menus
 
     private static CreditsMenu Credits()
     {
-        var menu = Menu<CreditsMenu>("CreditsMenu");
+        var menu = Menu<CreditsMenu>("CreditsMenu", coversMenusBelow: true);
         Image("Authors", menu, "Credits");
         Button("Back", menu, menu, nameof(CreditsMenu.OnBackPressed));
         return menu;

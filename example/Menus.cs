@@ -31,7 +31,7 @@ public static partial class Menus
 
     private static SplashMenu Splash()
     {
-        var menu = Menu<SplashMenu>("SplashMenu");
+        var menu = Menu<SplashMenu>("SplashMenu", coversMenusBelow: true);
         var logo = Image("Logo", menu);
         Button("Skip", menu, menu, nameof(SplashMenu.ClickSplash)).GetComponent<Image>().sprite = null;
         return menu.Set("_logo", logo);
@@ -39,7 +39,7 @@ public static partial class Menus
 
     private static MainMenu Home(Data data)
     {
-        var menu = Menu<MainMenu>("MainMenu");
+        var menu = Menu<MainMenu>("MainMenu", coversMenusBelow: true);
         Button("Play", menu, menu, nameof(MainMenu.OpenRestaurantSelection));
         Button("Options", menu, menu, nameof(MainMenu.OpenMiscellaneousMenu));
         Button("Exit", menu, menu, nameof(MainMenu.OpenExitPromptMenu));
@@ -120,7 +120,7 @@ public static partial class Menus
 
     private static SettingsMenu Settings()
     {
-        var menu = Menu<SettingsMenu>("SettingsMenu");
+        var menu = Menu<SettingsMenu>("SettingsMenu", coversMenusBelow: true);
         Slider Volume(string name, string method)
         {
             var slider = Add<Slider>(name, menu);

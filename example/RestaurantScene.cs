@@ -380,7 +380,7 @@ public static partial class Menus
 {
     static partial void LevelMenus(Data data, List<Menu> menus)
     {
-        menus.Add(Menu<GameplayMenu>("GameplayMenu"));
+        menus.Add(Menu<GameplayMenu>("GameplayMenu", coversMenusBelow: true));
         var pause = Menu<PauseMenu>("PauseMenu").Set("_restartPrompt", "RESTART_PROMPT").Set("_levelSelectPrompt", "LEVEL_SELECT_PROMPT");
         Button("Resume", pause, pause, nameof(PauseMenu.OnBackPressed));
         Button("Restart", pause, pause, nameof(PauseMenu.Restart));

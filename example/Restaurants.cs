@@ -49,7 +49,7 @@ public static partial class Menus
 
     private static RestaurantSelectMenu RestaurantSelect(Data data)
     {
-        var menu = Menu<RestaurantSelectMenu>("RestaurantSelectMenu");
+        var menu = Menu<RestaurantSelectMenu>("RestaurantSelectMenu", coversMenusBelow: true);
         var bg = Image("Background", menu);
         var achievements = Button("Achievements", menu, menu, nameof(RestaurantSelectMenu.OpenAchievements));
         var alert = Image("AchievementAlert", achievements, "AchievementAlert");
@@ -102,7 +102,7 @@ public static partial class Menus
     /// <summary>A restaurant's shop: a button per upgrade of its table, the chosen one's picture and values, buy, balance, play.</summary>
     private static UpgradeShopMenu UpgradeShop(Data data, int restaurant)
     {
-        var menu = Menu<UpgradeShopMenu>($"UpgradeShopMenu{restaurant + 1}");
+        var menu = Menu<UpgradeShopMenu>($"UpgradeShopMenu{restaurant + 1}", coversMenusBelow: true);
         Add<UpgradeManager>("UpgradeManager", menu).Set("_levelManager", data.LevelManager).Set("_boughtClip", Data.Clip("Bought", 0.5f));
         var scroll = Add<ScrollRect>("Upgrades", menu);
         var content = Go("Content", scroll);
@@ -164,13 +164,13 @@ public static partial class Menus
 
     private static ComicsMenu Comics(Data data)
     {
-        var menu = Menu<ComicsMenu>("ComicsMenu");
+        var menu = Menu<ComicsMenu>("ComicsMenu", coversMenusBelow: true);
         return menu.Set("_comicsManager", data.ComicsManager).Set("_frame", Image("Frame", menu)).Set("_speaker", Text("Speaker", menu)).Set("_text", Text("Text", menu));
     }
 
     private static ComicsSelectMenu ComicsSelect(Data data)
     {
-        var menu = Menu<ComicsSelectMenu>("ComicsSelectMenu");
+        var menu = Menu<ComicsSelectMenu>("ComicsSelectMenu", coversMenusBelow: true);
         var players = data.ComicsManager.Comics.Select(c =>
         {
             var button = Button(c.name, menu);

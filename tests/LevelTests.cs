@@ -33,6 +33,7 @@ public class LevelTests
             "Table1/OrderVisuals/Cloud/Food1: <PizzaPlated>", "HUD/Customers/Text: \"2\"",
             "Table2/OrderVisuals/Cloud/Food1: <SaladPlated>", "Table2/OrderVisuals/Cloud/Food2: <Soda>");
         Assert.True(output.IndexOf("Table2/OrderVisuals") > output.IndexOf("HUD/Customers/Text: \"2\""), "table 2 orders after table 1");
+        Assert.DoesNotContain("MenuManager/", output); // the gameplay menu covers the menus under it
     }
 
     [Fact]
@@ -100,7 +101,7 @@ public class LevelTests
         using var game = new Game();
         string output = Play(game, true, Talked, "click HUD/Pause", "wait 1", "show PauseMenu", "show HUD/Timer", "wait 3", "show HUD/Timer",
             "click PauseMenu/Resume", "wait 2.1", "show HUD/Timer", "key escape", "wait 1", "show PauseMenu", "key escape", "focus off", "wait 1",
-            "show PauseMenu", "focus on", "click PauseMenu/Settings", "wait 1", "show SettingsMenu/Accept", "click SettingsMenu/Cancel",
+            "show PauseMenu", "focus on", "click PauseMenu/Settings", "wait 1", "show SettingsMenu/Accept", "click SettingsMenu/Cancel", "wait 1",
             "click PauseMenu/Help", "wait 1", "show HelpMenu/Back", "click HelpMenu/Back", "click PauseMenu/Restart", "wait 1", "show PromptMenu/Text",
             "click PromptMenu/Yes", "wait 3", "show Dialogue", "click HUD/Pause", "wait 1", "click PauseMenu/LevelSelect", "wait 1", "show PromptMenu/Text",
             "click PromptMenu/Yes", "wait 3", "show LevelSelectMenu1/Level1", "show HUD");

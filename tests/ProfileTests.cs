@@ -99,6 +99,17 @@ public class ProfileTests
     }
 
     [Fact]
+    public void ACorruptOnlyProfileAsksForANewPlayerOnceThenEscapeAsksToQuit()
+    {
+        using var game = new Game();
+        game.Run(Commands(Splash, NewPlayer("Bob"), "quit"));
+        File.WriteAllText(Path.Combine(game.ProfilesPath, "Bob.profile"), "garbage");
+        string output = game.Run(Commands(Splash, NewPlayer("Ann"), "key escape", "wait 1", "show PromptMenu/Text", "quit"));
+
+        Assert.Contains("PromptMenu(Clone)/Text: \"Do you really want to quit the game?\"", output);
+    }
+
+    [Fact]
     public void SettingsAcceptSavesAndCancelPutsBackTheOpeningValues()
     {
         using var game = new Game();

@@ -47,7 +47,7 @@ public class RestaurantSelectTests
             "click ComicsMenu/Frame", "show ComicsMenu", "click ComicsMenu", "show ComicsMenu", "show GameplayMenu", "show Loader", "wait 2",
             "show MusicManager", "quit"));
 
-        InOrder(output, "LevelSelectMenu1(Clone)/Level1: <LevelCurrent> [button]", "ComicsMenu(Clone)/Frame: <StartComicFrame1>",
+        InOrder(output, "ComicsMenu(Clone)/Frame: <StartComicFrame1>",
             "ComicsMenu(Clone)/Speaker: \"Belmera\"", "ComicsMenu(Clone)/Text: \"At last, my own pizzeria!\"",
             "ComicsMenu(Clone)/Frame: <StartComicFrame1>", "ComicsMenu(Clone)/Speaker: \"Scott\"",
             "ComicsMenu(Clone)/Frame: <StartComicFrame2>", "ComicsMenu(Clone)/Speaker: \"Belmera\"", "ComicsMenu(Clone)/Text: \"Then let's start baking!\"",
@@ -56,15 +56,17 @@ public class RestaurantSelectTests
     }
 
     [Fact]
-    public void ComicsSelectOpensBehindTheLoaderWithTheSeenComicsEnabledAndReplaysOne()
+    public void ComicsSelectOpensBehindTheLoaderWithTheSeenComicsEnabledAndAReplayKeepsTheRestaurant()
     {
         using var game = new Game();
         string output = Returning(game, null, "click Comics", "show Loader", "wait 2", "show ComicsSelectMenu", "click ComicsSelectMenu/StartComic",
-            "wait 2", "show ComicsMenu", "click ComicsMenu", "click ComicsMenu", "click ComicsMenu", "wait 1", "show ComicsMenu", "show Background");
+            "wait 2", "show ComicsMenu", "click ComicsMenu", "click ComicsMenu", "click ComicsMenu", "wait 1", "show ComicsMenu",
+            "click ComicsSelectMenu/Back", "wait 2", "show RestaurantSelectMenu/Background");
 
         InOrder(output, "Loader/LoadingText: \"Loading...\"", "ComicsSelectMenu(Clone)/StartComic: <StartComic> [button]",
             "ComicsSelectMenu(Clone)/Restaurant1Comic: <ComicLocked> [button disabled]", "ComicsMenu(Clone)/Frame: <StartComicFrame1>",
-            "not found: ComicsMenu", "Background: <Restaurant2Background>");
+            "not found: ComicsMenu", "Background: <Restaurant1Background>");
+        Assert.Equal(0, game.Saved().GetPersistentData("current_restaurant"));
     }
 
     [Fact]

@@ -74,8 +74,8 @@ public class ShopTests
     public void LevelBriefHidesTheShopForAProfileWithNoLevelPlayed()
     {
         using var game = new Game();
-        string output = game.Run("wait 10", "type NameField Bob", "click NewPlayerMenu/OK", "click DifficultyMenu/OK", "click MainMenu/Play", "wait 1.5",
-            "click LevelSelectMenu1/Level1", "wait 1", "click UpgradeShopMenu1/Play", "wait 1", "show LevelBriefMenu", "quit");
+        game.Played();
+        string output = game.Run("wait 10", "click MainMenu/Play", "wait 1", "click LevelSelectMenu1/Level1", "wait 1", "click UpgradeShopMenu1/Play", "wait 1", "show LevelBriefMenu", "quit");
 
         Assert.Contains("LevelBriefMenu(Clone)/Play: <Play> [button]", output);
         Assert.DoesNotContain("LevelBriefMenu(Clone)/Shop", output);

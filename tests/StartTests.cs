@@ -25,4 +25,14 @@ public class StartTests
         Assert.Contains("SplashMenu(Clone)/Logo: <developer>", output);
         Assert.Contains("MainMenu(Clone)/Play: <Play> [button]", output);
     }
+
+    [Fact]
+    public void AfterSplashClicksTheMenusOpenOnceAndEscapeAsksToQuit()
+    {
+        using var game = new Game();
+        string output = game.Run("wait 1", "click SplashMenu/Skip", "wait 0.3", "click SplashMenu/Skip", "wait 5", "type NameField Bob", "wait 3",
+            "show NameField", "show SplashMenu", "click NewPlayerMenu/OK", "click DifficultyMenu/OK", "wait 1", "key escape", "wait 1", "show PromptMenu/Text", "quit");
+
+        Game.InOrder(output, "NameField: input \"Bob\"", "not found: SplashMenu", "PromptMenu(Clone)/Text: \"Do you really want to quit the game?\"");
+    }
 }

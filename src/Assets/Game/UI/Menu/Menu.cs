@@ -3,6 +3,10 @@ using UnityEngine;
 
 public abstract class Menu : MonoBehaviour
 {
+    [SerializeField] private bool _coversMenusBelow;
+
+    public bool CoversMenusBelow => _coversMenusBelow;
+
     public abstract void OnBackPressed();
 }
 

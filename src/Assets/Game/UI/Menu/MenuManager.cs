@@ -25,12 +25,35 @@ public class MenuManager : MonoBehaviour
 
     public T CreateMenu<T>() where T : Menu => Instantiate(_menuPrefabs.OfType<T>().First(), transform);
 
-    public void OpenMenu(Menu menu) => _openMenus.Add(menu);
+    public void OpenMenu(Menu menu)
+    {
+        _openMenus.Remove(menu);
+        if (menu.CoversMenusBelow)
+        {
+            SetTopMenusActive(false);
+        }
+        _openMenus.Add(menu);
+        menu.gameObject.SetActive(true);
+    }
 
     public void CloseMenu(Menu menu)
     {
         _openMenus.Remove(menu);
         Destroy(menu.gameObject);
+        SetTopMenusActive(true);
+    }
+
+    /// <summary>The top menu and those under it, down to the first that covers the menus below it.</summary>
+    private void SetTopMenusActive(bool active)
+    {
+        for (int i = _openMenus.Count - 1; i >= 0; i--)
+        {
+            _openMenus[i].gameObject.SetActive(active);
+            if (_openMenus[i].CoversMenusBelow)
+            {
+                break;
+            }
+        }
     }
 
     public void CloseTopMenu() => CloseMenu(_openMenus[^1]);
