@@ -12,7 +12,7 @@ public static partial class Menus
     {
         var menus = new List<Menu>
         {
-            Splash(), Home(data), Profile(), NewPlayer(), Prompt(), Difficulty(), Miscellaneous(), Settings(), LanguageSelect(data),
+            Splash(), Home(data), Profile(), NewPlayer(), Prompt(), Difficulty(), Miscellaneous(), Settings(data), LanguageSelect(data),
         };
         LevelMenus(data, menus);
         RestaurantMenus(data, menus);
@@ -118,7 +118,7 @@ public static partial class Menus
         return menu;
     }
 
-    private static SettingsMenu Settings()
+    private static SettingsMenu Settings(Data data)
     {
         var menu = Menu<SettingsMenu>("SettingsMenu", coversMenusBelow: true);
         Slider Volume(string name, string method)
@@ -134,6 +134,8 @@ public static partial class Menus
             return toggle;
         }
         Button("Difficulty", menu, menu, nameof(SettingsMenu.OpenDifficultyMenu));
+        var language = Button("Language", menu, menu, nameof(SettingsMenu.OpenLanguageSelectMenu));
+        language.gameObject.AddComponent<LanguageOpenMenuButton>().Set("_icons", data.LanguageIcons);
         Button("Accept", menu, menu, nameof(SettingsMenu.Accept));
         Button("Cancel", menu, menu, nameof(SettingsMenu.Cancel));
         return menu.Set("_soundSlider", Volume("Sound", nameof(SettingsMenu.OnSoundChange)))

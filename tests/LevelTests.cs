@@ -113,6 +113,18 @@ public class LevelTests
     }
 
     [Fact]
+    public void LanguageChangedInALevelAsksThenRestartsItInTheNewLanguage()
+    {
+        using var game = new Game();
+        string output = Play(game, true, "click Skipper", "click HUD/Pause", "wait 1", "click PauseMenu/Settings", "wait 1", "click SettingsMenu/Language",
+            "wait 1", "click Russian", "wait 1", "show PromptMenu/Text", "click PromptMenu/No", "wait 1", "show Dialogue", "click Russian", "wait 1",
+            "click PromptMenu/Yes", "wait 3", "show PauseMenu", "show SettingsMenu", "show Dialogue");
+
+        InOrder(output, "PromptMenu(Clone)/Text: \"Changing the language will restart the level. Continue?\"", "ScottSays/Text: \"Dough is ready",
+            "not found: PauseMenu", "not found: SettingsMenu", "BelmeraSays/Text: \"Скотт, двери открыты: идут наши первые гости!\"");
+    }
+
+    [Fact]
     public void UntimedLevelHidesTheTimerAndEndsWhenItsCustomersAreDone()
     {
         using var game = new Game();

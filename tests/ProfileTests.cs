@@ -128,15 +128,18 @@ public class ProfileTests
     }
 
     [Fact]
-    public void RussianIsChosenFromTheLanguageMenu()
+    public void RussianIsChosenFromTheLanguageMenuAndHoldsAtTheNextStart()
     {
         using var game = new Game();
         string output = game.Run(Commands(Splash, NewPlayer("Ann"), "click Language", "wait 1", "show LanguageSelectMenu",
             "click LanguageSelectMenu/Russian", "wait 3", "show MainMenu", "quit"));
+        string next = game.Run(Commands(Splash, "show MainMenu", "quit"));
 
         Assert.Contains("LanguageSelectMenu(Clone)/English/Checked", output);
         Assert.Contains("MainMenu(Clone)/Language: <RussianFlag>", output);
         Assert.Contains("Привет, Ann!", output);
+        Assert.Contains("MainMenu(Clone)/Language: <RussianFlag>", next);
+        Assert.Contains("Привет, Ann!", next);
     }
 
     [Fact]

@@ -29,9 +29,14 @@ namespace Belmera.Common.Localization
             yield break;
         }
 
+        /// <summary>The player's chosen language, kept for the next start.</summary>
+        private static string ChosenLanguagePath => Path.Combine(Application.persistentDataPath, "language");
+
         public static IEnumerator LoadLocale(SystemLanguage language)
         {
             Load(language);
+            Directory.CreateDirectory(Application.persistentDataPath);
+            File.WriteAllText(ChosenLanguagePath, language.ToString());
             yield break;
         }
 
@@ -40,7 +45,8 @@ namespace Belmera.Common.Localization
             PresentLocales = Directory.GetFiles(LocalesPath, "*.csv")
                 .Select(file => (SystemLanguage)Enum.Parse(typeof(SystemLanguage), Path.GetFileNameWithoutExtension(file)))
                 .ToList();
-            Load(PresentLocales.Contains(Application.systemLanguage) ? Application.systemLanguage : SystemLanguage.English);
+            var language = File.Exists(ChosenLanguagePath) ? Enum.Parse<SystemLanguage>(File.ReadAllText(ChosenLanguagePath)) : Application.systemLanguage;
+            Load(PresentLocales.Contains(language) ? language : SystemLanguage.English);
         }
 
         private static string LocalePath(SystemLanguage language) => Path.Combine(LocalesPath, language + ".csv");
