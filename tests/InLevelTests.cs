@@ -185,6 +185,19 @@ public class InLevelTests
     }
 
     [Fact]
+    public void TheRestaurantUpgradeBoughtInTheShopGivesFiveSecondsMorePatience()
+    {
+        using var game = new Game();
+        Bob(game, TutorialLevel, false, p => p.SavePersistentData("Balance", 24));
+        string output = game.Run(Commands("wait 10", "click MainMenu/Play", "wait 1", $"click Level{TutorialLevel}", "wait 1", "click Upgrade7",
+            "click UpgradeShopMenu1/Buy", "show UpgradeShopMenu1/Balance", "click UpgradeShopMenu1/Play", "wait 1", "click LevelBriefMenu/Play", "wait 8",
+            "show Table1", "wait 15", "show Table1", "wait 1", "show Table1", "quit"));
+
+        InOrder(output, "Balance: \"<sprite=\"coinwindow\" index=0>  4\"", ": (Waiting)", "Patience: [slider 45.78]",
+            ": (Waiting)", "Patience: [slider 30.78]", ": (WaitingYellow)"); // yellow at 20 s of waiting, the bar from 50
+    }
+
+    [Fact]
     public void LevelSetsSaturationCameraFollowsTheScreenTablesAndInteriorFollowTheirTiersAndRegularsWearDifferentSkins()
     {
         using var game = new Game();

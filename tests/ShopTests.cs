@@ -103,11 +103,18 @@ public class ShopTests
     }
 
     [Fact]
-    public void ClosingTheShopEndsItsTutorial()
+    public void ClosingTheShopEndsItsTutorialAndTheNextWinStartsItOver()
     {
         using var game = new Game();
-        string output = Run(game, "click AdvanceMarker", "wait 1", "show ShopTutorial/Blocker", "click UpgradeShopMenu1/Back", "wait 1", "show ShopTutorial");
+        string output = Run(game, "click AdvanceMarker", "wait 1", "show ShopTutorial/Blocker", "click UpgradeShopMenu1/Back", "wait 1",
+            "show UpgradeShopMenu1", "show ShopTutorial");
+        string again = game.Run("wait 10", "click MainMenu/Play", "wait 1.5", "click Level1", "wait 1", "click UpgradeShopMenu1/Play", "wait 1",
+            "click LevelBriefMenu/Play", "wait 2.5", "click Skipper", "click Skipper", "click Dough", "wait 2", "click Oven", "wait 4", "click OvenStash",
+            "wait 0.5", "click Table1", "wait 75", "click LevelEndMenu/Back", "wait 2", "click AdvanceMarker", "wait 1", "show ShopTutorial", "quit");
 
-        Assert.Single(output.Split("Blocker: <Blocker>").Skip(1));
+        Assert.Contains("ShopTutorial/Blocker: <Blocker>", output);
+        Assert.DoesNotContain("ShopTutorial/", output.Substring(output.IndexOf("not found: UpgradeShopMenu1")));
+        Assert.Contains("InfoBottom/Text: \"Machines make food faster.\"", again);
+        Assert.DoesNotContain("Buy an upgrade", again);
     }
 }

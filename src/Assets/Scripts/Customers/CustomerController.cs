@@ -188,8 +188,9 @@ public class CustomerController : MonoBehaviour
     public void AssignCustomerOrder(BaseCustomerOrder customerOrder)
     {
         CurOrder = customerOrder;
-        WaitTimings = CustomerManager.I.CustomerTimings[CurOrder.Type];
-        WaitTimings.AddBonusWaitTime(RestaurantVisuals.I.BonusWaitTime);
+        var waitTimings = CustomerManager.I.CustomerTimings[CurOrder.Type];
+        waitTimings.AddBonusWaitTime(RestaurantVisuals.I.BonusWaitTime);
+        WaitTimings = waitTimings;
         _progressBar.maxValue = WaitTimings.leave;
         _progressBar.minValue = 0;
         

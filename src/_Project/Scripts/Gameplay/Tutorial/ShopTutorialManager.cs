@@ -173,6 +173,12 @@ using UnityEngine.UI;
                 return;
             }
 
+            if (IsTutorialOn)
+            {
+                _iconHint.OnTutorialMarkerPressed -= AdvanceTutorialSection;
+                _blocker.OnBlockerClicked -= CheckAnyClickAdvance;
+                HideSection();
+            }
             OnCloseTutorial?.Invoke();
         }
 
