@@ -75,7 +75,8 @@ public class ShopTests
     {
         using var game = new Game();
         game.Played();
-        string output = game.Run("wait 10", "click MainMenu/Play", "wait 1", "click LevelSelectMenu1/Level1", "wait 1", "click UpgradeShopMenu1/Play", "wait 1", "show LevelBriefMenu", "quit");
+        string output = game.Run("wait 10", "click MainMenu/Play", "wait 1", "click LevelSelectMenu1/Level1", "wait 1", "click UpgradeShopMenu1/Play", "wait 1",
+            "show LevelBriefMenu", "quit");
 
         Assert.Contains("LevelBriefMenu(Clone)/Play: <Play> [button]", output);
         Assert.DoesNotContain("LevelBriefMenu(Clone)/Shop", output);

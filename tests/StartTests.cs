@@ -1,4 +1,5 @@
 using Xunit;
+using static Game;
 
 public class StartTests
 {
@@ -33,6 +34,6 @@ public class StartTests
         string output = game.Run("wait 1", "click SplashMenu/Skip", "wait 0.3", "click SplashMenu/Skip", "wait 5", "type NameField Bob", "wait 3",
             "show NameField", "show SplashMenu", "click NewPlayerMenu/OK", "click DifficultyMenu/OK", "wait 1", "key escape", "wait 1", "show PromptMenu/Text", "quit");
 
-        Game.InOrder(output, "NameField: input \"Bob\"", "not found: SplashMenu", "PromptMenu(Clone)/Text: \"Do you really want to quit the game?\"");
+        InOrder(output, "NameField: input \"Bob\"", "not found: SplashMenu", "PromptMenu(Clone)/Text: \"Do you really want to quit the game?\"");
     }
 }
