@@ -189,7 +189,7 @@ public class InLevelTests
     {
         using var game = new Game();
         Bob(game, TutorialLevel, false, p => p.SavePersistentData("Balance", 24));
-        string output = game.Run(Commands("wait 10", "click MainMenu/Play", "wait 1", $"click Level{TutorialLevel}", "wait 1", "click Upgrade7",
+        string output = game.Run(Commands("wait 10", "click MainMenu/Play", "wait 1", $"click Level{TutorialLevel}", "wait 1", "click Interior", "click Upgrade2",
             "click UpgradeShopMenu1/Buy", "show UpgradeShopMenu1/Balance", "click UpgradeShopMenu1/Play", "wait 1", "click LevelBriefMenu/Play", "wait 8",
             "show Table1", "wait 15", "show Table1", "wait 1", "show Table1", "quit"));
 

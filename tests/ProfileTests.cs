@@ -71,6 +71,25 @@ public class ProfileTests
     }
 
     [Fact]
+    public void APlayerWithoutTutorialOrTimerEntriesSwitchesAndAddsPlayers()
+    {
+        using var game = new Game();
+        game.Run(Commands(NewBob, "click PlayerName", "wait 1", "click ProfileMenu/Add", "wait 1", NewPlayer("Ann"),
+            "click PlayerName", "wait 1", "click Player1", "click ProfileMenu/OK", "wait 1", "quit"));
+        void Stripped() => game.Played(p => p.PersistentDataCollection.RemoveAll(d => d.Name is "tutorial" or "timer"));
+        Stripped();
+        string switched = game.Run(Commands(Splash, "click PlayerName", "wait 1", "click Player2", "click ProfileMenu/OK", "wait 1", "show", "quit"));
+        Stripped();
+        File.Delete(Path.Combine(game.ProfilesPath, "Ann.profile")); // Bob, the first left, is active at the next start
+        string added = game.Run(Commands(Splash, "click PlayerName", "wait 1", "click ProfileMenu/Add", "wait 1", NewPlayer("Carl"), "show", "quit"));
+
+        Assert.Contains("Hello, Ann!", switched);
+        Assert.DoesNotContain("ProfileMenu", switched);
+        Assert.Contains("Hello, Carl!", added);
+        Assert.Equal(new float?[] { 1, 1 }, new[] { "tutorial", "timer" }.Select(game.Saved("Carl").GetPersistentData));
+    }
+
+    [Fact]
     public void FullListDisablesAdd()
     {
         using var game = new Game();
@@ -115,13 +134,13 @@ public class ProfileTests
         using var game = new Game();
         string[] open = { "click Options", "wait 1", "click Settings", "wait 1" };
         game.Run(Commands(Splash, NewPlayer("Ann"), open, "slide SettingsMenu/Sound 0.5", "click SettingsMenu/Fullscreen", "click Cursor",
-            "click SettingsMenu/Accept", "wait 1", "quit"));
+            "click SettingsMenu/Tutorial", "click SettingsMenu/Tutorial", "click SettingsMenu/Accept", "wait 1", "quit"));
         var accepted = game.Saved("Ann");
         string output = game.Run(Commands(Splash, open, "slide SettingsMenu/Music 0.2", "click SettingsMenu/Tutorial", "click SettingsMenu/Fullscreen",
             "click SettingsMenu/Cancel", "wait 1", open, "show SettingsMenu", "quit"));
         var cancelled = game.Saved("Ann");
 
-        Assert.Equal((0.5f, false, true), (accepted.SoundVolume, accepted.Fullscreen, accepted.SystemCursor));
+        Assert.Equal((0.5f, false, true, 1f), (accepted.SoundVolume, accepted.Fullscreen, accepted.SystemCursor, accepted.GetPersistentData("tutorial")));
         Assert.Equal((1f, false, 1f), (cancelled.MusicVolume, cancelled.Fullscreen, cancelled.GetPersistentData("tutorial")));
         Assert.Contains("SettingsMenu(Clone)/Sound: [slider 0.5]", output);
         Assert.Contains("SettingsMenu(Clone)/Tutorial: [toggle on]", output);

@@ -44,14 +44,14 @@ public class RestaurantSelectTests
     {
         using var game = new Game();
         string output = game.Run(Commands(NewBob, "click MainMenu/Play", "wait 2", "show", "click ComicsMenu", "show ComicsMenu",
-            "click ComicsMenu/Frame", "show ComicsMenu", "click ComicsMenu", "show ComicsMenu", "show GameplayMenu", "show Loader", "wait 2",
-            "show MusicManager", "quit"));
+            "click ComicsMenu/Frame", "show ComicsMenu", "click ComicsMenu", "show ComicsMenu", "show GameplayMenu", "show Loader", "wait 0.1",
+            "show MusicManager", "wait 2", "show MusicManager", "quit"));
 
         InOrder(output, "ComicsMenu(Clone)/Frame: <StartComicFrame1>",
             "ComicsMenu(Clone)/Speaker: \"Belmera\"", "ComicsMenu(Clone)/Text: \"At last, my own pizzeria!\"",
             "ComicsMenu(Clone)/Frame: <StartComicFrame1>", "ComicsMenu(Clone)/Speaker: \"Scott\"",
             "ComicsMenu(Clone)/Frame: <StartComicFrame2>", "ComicsMenu(Clone)/Speaker: \"Belmera\"", "ComicsMenu(Clone)/Text: \"Then let's start baking!\"",
-            "not found: ComicsMenu", "Loader/LoadingText: \"Loading...\"", "MusicManager/Music: playing restaurant1");
+            "not found: ComicsMenu", "Loader/LoadingText: \"Loading...\"", "MusicManager/Music: playing menu", "MusicManager/Music: playing restaurant1");
         Assert.DoesNotContain("not found: GameplayMenu", output);
     }
 

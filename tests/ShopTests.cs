@@ -17,22 +17,27 @@ public class ShopTests
 
 
     [Fact]
-    public void ShopListsTheUpgradesTheLevelAllowsWithTheFirstSelectedAndHoverShowsTheNextTier()
+    public void ShopListsTheMachinesTheLevelAllowsWithTheFirstSelectedHoverShowsTheNextTierAndInteriorListsItsOwn()
     {
         using var game = new Game();
-        string output = Run(game, "click Level2", "wait 1", "show UpgradeShopMenu1", "hover Values", "show Values");
+        string all = Run(game, "click Level2", "wait 1", "show UpgradeShopMenu1", "hover Values", "show Values",
+            "click Upgrade5", "click UpgradeShopMenu1/Interior", "show UpgradeShopMenu1/Content");
+        int interior = all.LastIndexOf("Content/Upgrade1:");
+        string output = all.Substring(0, interior);
 
         Assert.Contains("Content/Upgrade1: <UpgradeSelected> [button]", output);
         Assert.Contains("Upgrade1/Name: \"Oven\"\nCanvas/MenuManager/UpgradeShopMenu1(Clone)/Upgrades/Content/Upgrade1/Tier1: <TierBought>", output);
         Assert.Contains("Upgrade1/Tier2: <TierOpen>", output);
-        Assert.Contains("Upgrade6/Name: \"Tables\"", output);
-        Assert.DoesNotContain("Upgrade7", output);
+        Assert.Contains("Upgrade5/Name: \"Cutting board\"", output);
+        Assert.DoesNotContain("Upgrade6", output);
         Assert.Contains("UpgradeShopMenu1(Clone)/Picture: <OvenTier0>", output);
         Assert.Contains("Balance: \"<sprite=\"coinwindow\" index=0>  24\"", output);
         int hover = output.LastIndexOf("Value1/Description");
         Assert.Contains("Value1/Value: \"3\"", output.Substring(0, hover));
         Assert.Contains("Value1/Value: \"2\"", output.Substring(hover));
         Assert.Contains("Value2/Value: \"2\"", output.Substring(hover));
+        Assert.StartsWith("Content/Upgrade1: <UpgradeSelected> [button]\nCanvas/MenuManager/UpgradeShopMenu1(Clone)/Upgrades/Content/Upgrade1/Name: \"Tables\"",
+            all.Substring(interior));
     }
 
     [Fact]

@@ -18,13 +18,13 @@ public class StartTests
     }
 
     [Fact]
-    public void ClickOnTheSplashSkipsToTheNext()
+    public void ClickOnTheSplashSkipsToTheNextWhichStaysItsWholeTime()
     {
         using var game = new Game();
-        string output = game.Run("wait 0.5", "click SplashMenu/Skip", "wait 0.5", "show SplashMenu/Logo", "wait 3", "show MainMenu/Play", "quit");
+        string output = game.Run("wait 0.5", "click SplashMenu/Skip", "wait 0.5", "show SplashMenu/Logo", "wait 1.6", "show SplashMenu/Logo",
+            "wait 1.4", "show MainMenu/Play", "quit");
 
-        Assert.Contains("SplashMenu(Clone)/Logo: <developer>", output);
-        Assert.Contains("MainMenu(Clone)/Play: <Play> [button]", output);
+        InOrder(output, "SplashMenu(Clone)/Logo: <developer>", "SplashMenu(Clone)/Logo: <developer>", "MainMenu(Clone)/Play: <Play> [button]");
     }
 
     [Fact]

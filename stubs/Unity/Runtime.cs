@@ -178,7 +178,7 @@ namespace UnityEngine
     }
 
     /// <summary>Reads a local file at once ("file://" URLs only).</summary>
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, IDisposable
     {
         private readonly string _path;
 
@@ -207,5 +207,8 @@ namespace UnityEngine
                 return new Texture2D(png ? Size(16) : 8, png ? Size(20) : 8) { name = Path.GetFileNameWithoutExtension(_path), Bytes = bytes };
             }
         }
+
+        /// <summary>Nothing to release: the file was read at once.</summary>
+        public void Dispose() { }
     }
 }

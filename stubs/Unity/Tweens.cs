@@ -1,6 +1,6 @@
 // Stand-in for DOTween (DG.Tweening): tweens change their target's value over their duration on
 // the frame loop (Engine.Ticked), with eases, loops (Restart, Yoyo, -1 for infinite), OnComplete,
-// rewind by target, punch (back to the start value at its end) and sequences. Only what
+// rewind by target, kill, punch (back to the start value at its end) and sequences. Only what
 // the scripts call. A tween whose target (a Unity Object) is destroyed stops.
 using System;
 using System.Collections.Generic;
@@ -258,6 +258,9 @@ namespace DG.Tweening
             t._playing = true;
             return t;
         }
+
+        /// <summary>Stops the tween where it is; it is dropped at the next frame.</summary>
+        public static void Kill(this Tween t) => t._killed = true;
     }
 
     public static class ShortcutExtensions

@@ -35,7 +35,7 @@ public class StartupManager : MonoBehaviour
 
     private void UpdateCursor(bool toggle)
     {
-        var hotSpot = new Vector2(0f, 0f);
+        var hotSpot = _hotSpot;
         var cursorMode = CursorMode.ForceSoftware;
         
         if (toggle)

@@ -106,6 +106,8 @@ public class ProfileManager : MonoBehaviour
         _activeProfile.PlayerName = profileName;
         _profileCollection.ActiveProfileName = profileName;
         OnPlayerProfileCreated?.Invoke();
+        SaveActiveProfile();
+        SaveProfileCollection();
     }
 
     public void DeleteProfile(string profileName)

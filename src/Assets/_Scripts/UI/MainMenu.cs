@@ -12,6 +12,7 @@ public class MainMenu : SimpleMenu<MainMenu>
 
     protected override void PostOpenInit()
     {
+        ProfileManager.OnProfileCorrupted -= ShowProfileCorruptAlert;
         ProfileManager.OnProfileCorrupted += ShowProfileCorruptAlert;
     }
 

@@ -61,8 +61,8 @@ public class NewPlayerMenu : SimpleMenu<NewPlayerMenu>
             newProfile.MusicVolume = oldProfile.MusicVolume;
             newProfile.SoundVolume = oldProfile.SoundVolume;
             newProfile.SystemCursor = oldProfile.SystemCursor;
-            ProfileManager.SaveDataToActiveProfile("tutorial", tut!.Value);
-            ProfileManager.SaveDataToActiveProfile("timer", timer!.Value);
+            if (tut.HasValue) ProfileManager.SaveDataToActiveProfile("tutorial", tut.Value);
+            if (timer.HasValue) ProfileManager.SaveDataToActiveProfile("timer", timer.Value);
             SettingsMenu.SetFullscreen();
         }
         SceneSingleton<PlayerNameView>.I.UpdatePlayerName();

@@ -29,7 +29,7 @@ public class Blackboard : ScriptableObject
         var earned = false;
         for (var i = 0; i < _descriptions.Length; i++)
         {
-            earned = earned || UpdateAchievementStatus(_descriptions[i]);
+            earned = UpdateAchievementStatus(_descriptions[i]) || earned;
         }
         
         OnNewAchivementAcquired?.Invoke(earned);

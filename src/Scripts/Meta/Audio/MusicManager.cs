@@ -88,7 +88,7 @@ public class MusicManager : SceneSingleton<MusicManager>
         if (musicSwitchType == MusicSwitchType.Fade)
         {
             StartCoroutine(StartFade(0.2f, -80f));
-            while (_mixer.GetFloat("musicVolume", out var musicVolume) && musicVolume > 0)
+            while (_mixer.GetFloat("musicVolume", out var musicVolume) && musicVolume > -80f)
             {
                 yield return new WaitForSecondsRealtime(0.02f);
             }
@@ -101,7 +101,7 @@ public class MusicManager : SceneSingleton<MusicManager>
         {
             _mixer.SetFloat("musicVolume", GetVolume(0f));
             StartCoroutine(StartFade(0.2f, volume));
-            while (_mixer.GetFloat("musicVolume", out var musicVolume) && musicVolume < _profile.MusicVolume)
+            while (_mixer.GetFloat("musicVolume", out var musicVolume) && musicVolume < volume)
             {
                 yield return new WaitForSecondsRealtime(0.02f);
             }

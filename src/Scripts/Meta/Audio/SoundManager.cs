@@ -55,7 +55,7 @@ public class SoundManager : SceneSingleton<SoundManager>
                 continue;
             }
             
-            source.Play();
+            source.UnPause();
         }
     }
     

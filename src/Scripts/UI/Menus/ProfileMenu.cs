@@ -95,8 +95,8 @@ public class ProfileMenu : SimpleMenu<ProfileMenu>
             newProfile.SystemCursor = currentProfile.SystemCursor;
 
             
-            ProfileManager.SaveDataToActiveProfile("tutorial", tutorialValue.Value);
-            ProfileManager.SaveDataToActiveProfile("timer", timerValue.Value);
+            if (tutorialValue.HasValue) ProfileManager.SaveDataToActiveProfile("tutorial", tutorialValue.Value);
+            if (timerValue.HasValue) ProfileManager.SaveDataToActiveProfile("timer", timerValue.Value);
 
             break;
         }

@@ -97,7 +97,7 @@ public class SettingsMenu : SimpleMenu<SettingsMenu>
 
     public void OnTutorialChange()
     {
-        if (_tutorialToggle.isOn != _initialTutorial)
+        if (_tutorialToggle.isOn != ProfileManager.GetDataFromActiveProfile("tutorial") > 0)
         {
             ProfileManager.SaveDataToActiveProfile("tutorial", _tutorialToggle.isOn ? 1 : 0);
             ProfileManager.I.SaveActiveProfile();

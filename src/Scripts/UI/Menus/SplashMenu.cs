@@ -31,7 +31,7 @@ public class SplashMenu : SimpleMenu<SplashMenu>
     {
         _splashes = new Queue<SplashImage>();
 
-        var configPath = new WWW("file://" + Path.Combine(Application.streamingAssetsPath, "Splash", "config.csv"));
+        using var configPath = new WWW("file://" + Path.Combine(Application.streamingAssetsPath, "Splash", "config.csv"));
         
         yield return configPath;
 
@@ -60,13 +60,13 @@ public class SplashMenu : SimpleMenu<SplashMenu>
     {
         foreach (var item in splashes)
         {
-            var localFile = new WWW("file://" + Path.Combine(Application.streamingAssetsPath, "Splash/" + item.ImageName));
+            using var localFile = new WWW("file://" + Path.Combine(Application.streamingAssetsPath, "Splash/" + item.ImageName));
             yield return localFile;
             var t = localFile.texture;
             item.Image = Sprite.Create(t as Texture2D, new Rect(0, 0, t.width, t.height), Vector2.zero);
         }
 
-        StartCoroutine(ShowNextSplash());
+        yield return ShowNextSplash();
     }
 
     public void ClickSplash()

@@ -84,7 +84,7 @@ public class UpgradeShopMenu : VariantMenu<UpgradeShopMenu>
 
     public void ShowMachineryUpgrades()
     {
-        _allUpgrades = _manager.GetUpgrades((key) => true);
+        _allUpgrades = _manager.GetUpgrades((key) => key.Contains("Machinery"));
 
         DisableSelectables();
         _content.sizeDelta = new Vector2(_content.sizeDelta.x, UPGRADE_SELECTABLE_WIDTH * _allUpgrades.Count);
@@ -324,6 +324,7 @@ public class UpgradeShopMenu : VariantMenu<UpgradeShopMenu>
 
     private void DisableSelectables()
     {
+        _selectedIndex = -1;
         foreach (var selectable in _upgradeSelectables)
         {
             foreach (var icon in selectable.Icons)

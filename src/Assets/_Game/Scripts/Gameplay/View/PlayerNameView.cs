@@ -43,7 +43,7 @@ public class PlayerNameView : SceneSingleton<PlayerNameView>
         _helloText = SceneSingleton<LocalizationManager>.I.GetString(_helloTextKey);
 
         _text.text = string.Format(" {0} {1}{2} \n <size=65%> {3}",  
-            SceneSingleton<LocalizationManager>.I.GetString(_helloText),
+            _helloText,
             playerName,
             SceneSingleton<LocalizationManager>.I.GetString(_exclamationMarkKey),
             SceneSingleton<LocalizationManager>.I.GetString(_changePlayerTextKey));

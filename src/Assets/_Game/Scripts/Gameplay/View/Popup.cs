@@ -23,6 +23,8 @@ public class Popup : MonoBehaviour
     {
         if (endless)
         {
+            transform.DORewind();
+            _tween?.Kill();
             _tween = transform.DOScale(Vector3.one * _scale, _duration)
                 .SetEase(_ease)
                 .SetLoops(-1, LoopType.Yoyo);

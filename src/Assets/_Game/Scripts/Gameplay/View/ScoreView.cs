@@ -15,6 +15,7 @@ public class ScoreView : MonoBehaviour
     private int[] _starRequirements;
     private int _maxScore;
     private float _reqValue = 0f;
+    private Coroutine _progressBarUpdate;
     
     void OnEnable()
     {
@@ -41,7 +42,8 @@ public class ScoreView : MonoBehaviour
             _text.text = string.Format("{0} / {1}", value.ToString(), max);
         }
         
-        StartCoroutine(UpdateProgressBar(value));
+        if (_progressBarUpdate != null) StopCoroutine(_progressBarUpdate);
+        _progressBarUpdate = StartCoroutine(UpdateProgressBar(value));
     }
 
     private IEnumerator UpdateProgressBar(int value)
