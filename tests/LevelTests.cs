@@ -84,7 +84,7 @@ public class LevelTests
     public void WonLevelShowsStarsSavesCoinsUnlocksTheNextAndRestartKeepsTheBest()
     {
         using var game = new Game();
-        string output = Play(game, true, Talked, Pizza, "click Table1", "wait 70", "show LevelEndMenu", "show MusicManager",
+        string output = Play(game, true, Talked, Pizza, "click Table1", "wait 5.2", "click Table1", "wait 64.8", "show LevelEndMenu", "show MusicManager",
             "click LevelEndMenu/Restart", "wait 2", "show Dialogue", Talked, "wait 75", "show LevelEndMenu",
             "click LevelEndMenu/Back", "wait 2", "show LevelSelectMenu1", "show MusicManager");
 

@@ -10,6 +10,7 @@ public class CustomerTippingState : IState
     private Clickable _clickable;
 
     private ParticleSystem _vfx;
+    private Coroutine _waitCoroutine;
 
     private CoinClicker _tipGraphics;
     private readonly AudioClip _coinSound;
@@ -35,7 +36,7 @@ public class CustomerTippingState : IState
         _reachable.ToggleReachability(false);
         _clickable.OnClicked += TipPlayer;
 
-        _controller.StartCoroutine(WaitBeforeTip());
+        _waitCoroutine = _controller.StartCoroutine(WaitBeforeTip());
 
         _tipGraphics.Toggle(true, 0);
     }
@@ -65,6 +66,7 @@ public class CustomerTippingState : IState
     private void TipPlayer(Clickable clickable)
     {
         _clickable.OnClicked -= TipPlayer;
+        _controller.StopCoroutine(_waitCoroutine);
 
         Tip();
     }
@@ -123,6 +125,7 @@ public class CustomerTippingState : IState
 
     public void OnExit()
     {
+        _clickable.OnClicked -= TipPlayer;
         _reachable.ToggleReachability(true);
         _tipGraphics.ToggleCoinGraphics(false);
         TipTaken = false;

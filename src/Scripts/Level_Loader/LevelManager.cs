@@ -46,7 +46,7 @@ public class LevelManager : ScriptableObject
     }
     private void OnLevelUnloaded(Scene scene)
     {
-        if (_levelConfig == null)
+        if (_levelConfig == null || !scene.name.Contains("Restaurant"))
         {
             return;
         }

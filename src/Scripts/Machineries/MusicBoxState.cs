@@ -57,7 +57,7 @@ internal class MusicPlayState : IState
         {
             customer.IncreaseCustomerWaitTime(_powerupBuff);
         }
-        _customerSeats[0].StartCoroutine(WaitForAnimationEnd());
+        _animator.GetComponentInParent<MusicBox>().StartCoroutine(WaitForAnimationEnd());
     }
 
     IEnumerator WaitForAnimationEnd()

@@ -45,7 +45,7 @@ public class OrderAbility : Ability
     private void FulfillCustomerOrder(Clickable target)
     {
         CustomerController customer = target.GetComponent<CustomerController>();
-        if (customer.CurOrder.FoodOrderCount() == 0) return;
+        if (customer.CurOrder == null || customer.CurOrder.FoodOrderCount() == 0) return;
 
         customer.SetFirstFoodServed(SceneSingleton<GameManager>.I.FoodDB.FindFood(customer.CurOrder.GetFood(0)));
 

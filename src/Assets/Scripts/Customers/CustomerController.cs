@@ -115,6 +115,7 @@ public class CustomerController : MonoBehaviour
         if (CurWaitTime < WaitTimings.greenToYellow)
         {
             _graphics.Animator.SetTrigger(HASH_WAIT);
+            _blinker.Stop();
             OrderVisuals.SetVisuals(0);
         }
         else if (CurWaitTime < WaitTimings.yellowToRed)

@@ -90,17 +90,17 @@ public class CustomerGraphics : MonoBehaviour
         int existingSkinType = int.Parse(existingSkin.Split('_')[0]);
         int skinType;
 
-        if (existingSkinType == _minSkinSubtype)
+        if (existingSkinType == _minSkinType)
         {
-            skinType = UnityEngine.Random.Range(existingSkinType + 1, _maxSkinSubtype);
+            skinType = UnityEngine.Random.Range(existingSkinType + 1, _maxSkinType);
         }
-        else if (existingSkinType == _maxSkinSubtype)
+        else if (existingSkinType == _maxSkinType - 1)
         {
-            skinType = UnityEngine.Random.Range(_minSkinType, existingSkinType - 1);
+            skinType = UnityEngine.Random.Range(_minSkinType, existingSkinType);
         }
         else
         {
-            skinType = (UnityEngine.Random.Range(0, 1) == 1) ? UnityEngine.Random.Range(_minSkinType, existingSkinType - 1) : UnityEngine.Random.Range(existingSkinType + 1, _maxSkinSubtype);
+            skinType = (UnityEngine.Random.Range(0, 2) == 1) ? UnityEngine.Random.Range(_minSkinType, existingSkinType) : UnityEngine.Random.Range(existingSkinType + 1, _maxSkinType);
         }
 
         int skinSubtype = UnityEngine.Random.Range(_minSkinSubtype, _maxSkinSubtype);

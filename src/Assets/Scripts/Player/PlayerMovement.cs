@@ -38,7 +38,7 @@ public class PlayerMovement : MonoBehaviour
                 if (PathsQueue.Count > 0)
                 {
                     TriggerReachableRemoved(ReachablesQueue[ReachablesQueue.Count - 1]);
-                    if (ReachablesQueue.Count != PathsQueue.Count)
+                    if (ReachablesQueue.Count != PathsQueue.Count || PathsQueue.Count > 1)
                     {
                         var destPath = PathsQueue[PathsQueue.Count - 1];
                         _prevPathEndpoint = destPath.First();

@@ -24,7 +24,7 @@ public class ReferencedLevelConfig : BaseLevelConfig
 
     public override void SortOrders()
     {
-        CustomerOrders.Sort((c1, c2) => (int)(c1.ArrivalTime - c2.ArrivalTime));
+        CustomerOrders.Sort((c1, c2) => c1.ArrivalTime.CompareTo(c2.ArrivalTime));
     }
 
     public override float[] GetOrderTimings()

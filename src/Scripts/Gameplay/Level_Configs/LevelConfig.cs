@@ -35,7 +35,7 @@ public class LevelConfig : BaseLevelConfig
         }
     }
 
-    public override void SortOrders() => CustomerOrders.Sort((c1, c2) => (int) (c1.ArrivalTime - c2.ArrivalTime));
+    public override void SortOrders() => CustomerOrders.Sort((c1, c2) => c1.ArrivalTime.CompareTo(c2.ArrivalTime));
 
     private void OnValidate()
     {

@@ -40,7 +40,7 @@ public class WalkableArea : MonoBehaviour
         float k = (closestStart.y - closestEnd.y) / (closestStart.x - closestEnd.x);
         float b = closestStart.y - k * closestStart.x;
 
-        bool cond1 = closestStart.x.EpsEquals(closestEnd.x, 0.3f) && k == float.NegativeInfinity;
+        bool cond1 = closestStart.x.EpsEquals(closestEnd.x, 0.3f) && float.IsInfinity(k);
         bool cond2 = closestStart.y.EpsEquals(closestEnd.y, 0.1f) && (Mathf.Abs(_top.y - k * _top.x - b).EpsEquals(0.2f) ||
                                                                       Mathf.Abs(_bottom.y - k * _bottom.x - b)
                                                                           .EpsEquals(0.2f));
@@ -57,7 +57,7 @@ public class WalkableArea : MonoBehaviour
         float area1, area2;
         
         Vector2 lastLine;
-        if (targetList.Contains(_collPoints[0]))
+        if (targetList.Contains(_collPoints[0]) && targetList.Count > 1)
         {
             lastLine = targetList[^2];
             if (lastLine.Equals(_collPoints[^2]))
@@ -70,7 +70,7 @@ public class WalkableArea : MonoBehaviour
             }
 
         }
-        else
+        else if (!targetList.Contains(_collPoints[0]) && oppositeList.Count > 1)
         {
             lastLine = oppositeList[^2];
             if (lastLine.Equals(_collPoints[^2]))

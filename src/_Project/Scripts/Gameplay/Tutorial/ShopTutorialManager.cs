@@ -82,7 +82,7 @@ using UnityEngine.UI;
             _restaurantIndex = restaurantIndex;
             _levelIndex = levelIndex;
 
-            var levelData = _profile.LevelScoreDataCollection.FirstOrDefault(ld => ld.Level == levelIndex);
+            var levelData = _profile.LevelScoreDataCollection.FirstOrDefault(ld => ld.Restaurant == restaurantIndex && ld.Level == levelIndex);
             var result = levelData.Stars == -1; 
 
             if (Menu<GameplayMenu>.I != null || result || levelData.TutorialCompleted || saveData.Value == 0 || _sections == null || _curSection == _sections.Count)

@@ -103,7 +103,7 @@ public class TutorialManager : MonoBehaviour
         {
             InteractWithObject(_overrideKitchenObject);
         }
-        else if (section.KitchenObjectReference && !section.WaitForTooltip && !_anyClick)
+        else if (section.KitchenObjectReference && section.InteractiveObjects.Count != 0 && !section.WaitForTooltip && !_anyClick)
         {
             GameObject gameObject = section.InteractiveObjects[section.ObjectIndex];
             InteractWithObject(gameObject);
@@ -340,5 +340,6 @@ public class TutorialManager : MonoBehaviour
         DialogueManager.OnDialogueStateChanged -= StartTutorial;
         OnTutorialRequested -= StartOverseeringTutorial;
         SettingsMenu.OnTutorialChanged -= CheckTutorialStatus;
+        PlayerMovement.OnCancelPressed -= AdvanceTutorialAfterCancel;
     }
 }
