@@ -110,7 +110,7 @@ public class CustomerManager : SceneSingleton<CustomerManager>
     IEnumerator FillCustomerQueue(float[] timings)
     {
         var wait = new WaitForSeconds(0.4f);
-        float _timer = 0.0f;
+        float timer = 0.0f;
         // We want to have a layer of control(no pun intended) on how we deliver the different order for each time
         for (int i = 0; i < timings.Length;)
         {
@@ -121,13 +121,13 @@ public class CustomerManager : SceneSingleton<CustomerManager>
             }
             else
             {
-                _timer += 0.4f;
+                timer += 0.4f;
                 // If all the customers are empty right now
                 bool allEmpty = _customers.All(c => c.Occupied == false);
                 // If the customers are not empty, but they have no orders
                 bool noOrdersInCustomers = _customers.All(c => c.CurOrder == null || (c.CurOrder != null &&
                                             c.CurOrder.FoodOrderCount() == 0)); 
-                if (_timer >= timings[i] || i != 0 && (allEmpty == true || noOrdersInCustomers == true))
+                if (timer >= timings[i] || i != 0 && (allEmpty == true || noOrdersInCustomers == true))
                 {
                     if (noOrdersInCustomers)
                     {

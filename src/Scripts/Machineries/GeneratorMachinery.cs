@@ -66,7 +66,7 @@ public abstract class GeneratorMachinery : MachineryController
         base.InitPersistentData();
 
         string id = typeof(GeneratorMachinery).ToString() + "_" + _foodName + "_cookingTime_maxCount";
-        var (upgradeTier, graphicsSpawn, upgradeTierIndex) = SceneSingleton<GameManager>.I.RestaurantUpgradeTable.GetUpgradeTier(id);
+        var (upgradeTier, _, upgradeTierIndex) = SceneSingleton<GameManager>.I.RestaurantUpgradeTable.GetUpgradeTier(id);
         _cookingTime = upgradeTier[0];
         _maxCount = (int)upgradeTier[1];
         Tier = upgradeTierIndex;

@@ -48,7 +48,7 @@ public class ImmediateMachinery : MachineryController
         base.InitPersistentData();
 
         string id = typeof(ImmediateMachinery).ToString() + "_" + _machineryType + "_cooldownTime";
-        var (upgradeTier, graphicsSpawn, upgradeTierIndex) = SceneSingleton<GameManager>.I.RestaurantUpgradeTable.GetUpgradeTier(id);
+        var (upgradeTier, _, upgradeTierIndex) = SceneSingleton<GameManager>.I.RestaurantUpgradeTable.GetUpgradeTier(id);
         _cooldownTime = upgradeTier[0];
         Tier = upgradeTierIndex;
 

@@ -36,9 +36,9 @@ public class MusicBox : MonoBehaviour
 
     private void InitPersistentData()
     {
-        float? level = ProfileManager.GetDataFromActiveProfile("current_restaurant") + 1;
-        string id = "Interior_" + typeof(MusicBox).ToString() + "_powerupDuration_" + level;
-        var (upgradeTier, graphicsSpawn, upgradeTierIndex) = SceneSingleton<GameManager>.I.RestaurantUpgradeTable.GetUpgradeTier(id);
+        float? restaurantNumber = ProfileManager.GetDataFromActiveProfile("current_restaurant") + 1;
+        string id = "Interior_" + typeof(MusicBox).ToString() + "_powerupDuration_" + restaurantNumber;
+        var (upgradeTier, _, upgradeTierIndex) = SceneSingleton<GameManager>.I.RestaurantUpgradeTable.GetUpgradeTier(id);
         _powerupDuration = (int)upgradeTier[0];
 
         MachineryGraphicsProvider provider = GetComponentInChildren<MachineryGraphicsProvider>();

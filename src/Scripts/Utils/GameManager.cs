@@ -134,9 +134,8 @@ public class GameManager : SceneSingleton<GameManager>
                 ProfileManager.SaveLevelDataToActiveProfile(restaurantIndex - 1, levelIndex - 1, index);
         }
 
-        var har = ProfileManager.GetDataFromActiveProfile("Balance");
-        int har2 = (int)har.Value;
-        ProfileManager.SaveDataToActiveProfile("Balance", har2 + Score);
+        var balance = ProfileManager.GetDataFromActiveProfile("Balance");
+        ProfileManager.SaveDataToActiveProfile("Balance", (int)balance.Value + Score);
 
         ProfileManager.I.SaveActiveProfile();
 

@@ -40,9 +40,9 @@ public class UpgradeManager : MonoBehaviour
             if (cost <= bal.Value)
             {
                 ProfileManager.SaveDataToActiveProfile(name, count + 1);
-                var bbal = (int)Mathf.Max(0, bal.Value - cost);
-                ProfileManager.SaveDataToActiveProfile("Balance", bbal);
-                OnBalanceChanged?.Invoke(bbal);
+                var newBalance = (int)Mathf.Max(0, bal.Value - cost);
+                ProfileManager.SaveDataToActiveProfile("Balance", newBalance);
+                OnBalanceChanged?.Invoke(newBalance);
                 SceneSingleton<SoundManager>.I.PlaySound(_boughtClip, 0.85f);
                 return true;
             }

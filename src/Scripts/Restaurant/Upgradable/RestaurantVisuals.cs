@@ -25,8 +25,8 @@ public class RestaurantVisuals : MonoBehaviour
     private void Awake()
     {
         I = this;
-        var crs = ProfileManager.GetDataFromActiveProfile("current_restaurant") + 1;
-        var data = SceneSingleton<GameManager>.I.RestaurantUpgradeTable.GetUpgradeTier($"Interior_Restaurant_bonusWaitTime_{crs}");
+        var restaurantNumber = ProfileManager.GetDataFromActiveProfile("current_restaurant") + 1;
+        var data = SceneSingleton<GameManager>.I.RestaurantUpgradeTable.GetUpgradeTier($"Interior_Restaurant_bonusWaitTime_{restaurantNumber}");
         _bonusWaitTime = (int)data.Item1[0];
 
         foreach (var upgradable in _upgradables)

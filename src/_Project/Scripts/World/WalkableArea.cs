@@ -40,11 +40,11 @@ public class WalkableArea : MonoBehaviour
         float k = (closestStart.y - closestEnd.y) / (closestStart.x - closestEnd.x);
         float b = closestStart.y - k * closestStart.x;
 
-        bool cond1 = closestStart.x.EpsEquals(closestEnd.x, 0.3f) && float.IsInfinity(k);
-        bool cond2 = closestStart.y.EpsEquals(closestEnd.y, 0.1f) && (Mathf.Abs(_top.y - k * _top.x - b).EpsEquals(0.2f) ||
+        bool isVertical = closestStart.x.EpsEquals(closestEnd.x, 0.3f) && float.IsInfinity(k);
+        bool isAlongTopOrBottom = closestStart.y.EpsEquals(closestEnd.y, 0.1f) && (Mathf.Abs(_top.y - k * _top.x - b).EpsEquals(0.2f) ||
                                                                       Mathf.Abs(_bottom.y - k * _bottom.x - b)
                                                                           .EpsEquals(0.2f));
-        if (Vector2.Distance(closestStart, closestEnd).EpsEquals(0.1f) || cond2 || cond1)
+        if (Vector2.Distance(closestStart, closestEnd).EpsEquals(0.1f) || isAlongTopOrBottom || isVertical)
         {
             result.Add(closestStart);
             result.Add(closestEnd);
@@ -86,20 +86,20 @@ public class WalkableArea : MonoBehaviour
 
         lastLine = targetList.FirstOrDefault();
 
-        if (IsClockwiseOrientation(closestStart, lastLine, @closestEnd))
+        if (IsClockwiseOrientation(closestStart, lastLine, closestEnd))
         {
             targetList.Reverse();
         }
 
         lastLine = oppositeList.FirstOrDefault();
 
-        if (IsClockwiseOrientation(closestStart, lastLine, @closestEnd))
+        if (IsClockwiseOrientation(closestStart, lastLine, closestEnd))
         {
             oppositeList.Reverse();
         }
 
-        area1 = FindPolygonArea(in closestStart, targetList, @closestEnd);
-        area2 = FindPolygonArea(in closestStart, oppositeList, @closestEnd);
+        area1 = FindPolygonArea(in closestStart, targetList, closestEnd);
+        area2 = FindPolygonArea(in closestStart, oppositeList, closestEnd);
         result.Add(closestStart);
 
         result.AddRange(area1 < area2 ? targetList : oppositeList);

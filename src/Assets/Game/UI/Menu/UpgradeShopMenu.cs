@@ -114,17 +114,17 @@ public class UpgradeShopMenu : VariantMenu<UpgradeShopMenu>
     
     private void UpdateUpgradeInfoView(int index)
     {
-        int levelCount = (int) ProfileManager.GetDataFromActiveProfile("current_level") % 12;
+        int curLevel = (int) ProfileManager.GetDataFromActiveProfile("current_level") % 12;
         int restaurantIndex = (int) ProfileManager.GetDataFromActiveProfile("current_restaurant");
         int restaurantCount = (int) ProfileManager.GetDataFromActiveProfile("available_restaurants");
 
         var upgradeEntry = _allUpgrades[index];
-        int TiersCount = (int) upgradeEntry.Item1.Count;
+        int curTier = (int) upgradeEntry.Item1.Count;
 
         //Unlocked restaurant = restaurantIndex+1
         //Restaurant count = restaurantCount
 
-        if (upgradeEntry.Item2[0].LevelRequirement == -1 || (levelCount < upgradeEntry.Item2[0].LevelRequirement && restaurantIndex + 1 >= restaurantCount))
+        if (upgradeEntry.Item2[0].LevelRequirement == -1 || (curLevel < upgradeEntry.Item2[0].LevelRequirement && restaurantIndex + 1 >= restaurantCount))
             return;
 
         int upgradeMaxCount = upgradeEntry.Item2.TiersCount - 1;
@@ -132,10 +132,10 @@ public class UpgradeShopMenu : VariantMenu<UpgradeShopMenu>
 
         go.Name.text = Localization.LocalizationManager.I.GetString(upgradeEntry.Item2.Name);
             
-        go.Recommendation.enabled = levelCount == upgradeEntry.Item2[TiersCount].LevelRecommend;
-        _upgradeCounter.text = $"{Localization.LocalizationManager.I.GetString(_upgradeCounterKey)}: {TiersCount+1}/{upgradeEntry.Item2.TiersCount}";
+        go.Recommendation.enabled = curLevel == upgradeEntry.Item2[curTier].LevelRecommend;
+        _upgradeCounter.text = $"{Localization.LocalizationManager.I.GetString(_upgradeCounterKey)}: {curTier+1}/{upgradeEntry.Item2.TiersCount}";
             
-        if (TiersCount + 1 == upgradeEntry.Item2.TiersCount)
+        if (curTier + 1 == upgradeEntry.Item2.TiersCount)
         {
             _upgradeCost.text = Localization.LocalizationManager.I.GetString(_upgradeMaxedKey);
             go.SetVisuals(UpgradeButtonUI.UpgradeState.Finished);
@@ -143,20 +143,20 @@ public class UpgradeShopMenu : VariantMenu<UpgradeShopMenu>
         }
         else
         {
-            if (ProfileManager.GetDataFromActiveProfile("Balance").Value < upgradeEntry.Item2[TiersCount + 1].Price)
+            if (ProfileManager.GetDataFromActiveProfile("Balance").Value < upgradeEntry.Item2[curTier + 1].Price)
             {
-                _upgradeCost.text = $"{Localization.LocalizationManager.I.GetString(_upgradeCostKey)} <sprite=\"coinwindow\" index=0><color=#d00000> {upgradeEntry.Item2[TiersCount + 1].Price}";
+                _upgradeCost.text = $"{Localization.LocalizationManager.I.GetString(_upgradeCostKey)} <sprite=\"coinwindow\" index=0><color=#d00000> {upgradeEntry.Item2[curTier + 1].Price}";
             }
             else
             {
-                _upgradeCost.text = $"{Localization.LocalizationManager.I.GetString(_upgradeCostKey)} <sprite=\"coinwindow\" index=0> {upgradeEntry.Item2[TiersCount + 1].Price}";
+                _upgradeCost.text = $"{Localization.LocalizationManager.I.GetString(_upgradeCostKey)} <sprite=\"coinwindow\" index=0> {upgradeEntry.Item2[curTier + 1].Price}";
             }
             go.SetVisuals(UpgradeButtonUI.UpgradeState.Normal);
             _purchaseButton.interactable = true;
         }
         
         var icons = _upgradeSelectables[index].Icons;
-        if (upgradeMaxCount == TiersCount)
+        if (upgradeMaxCount == curTier)
         {
             for (int i = 0; i <= upgradeMaxCount; i++)
             {
@@ -169,7 +169,7 @@ public class UpgradeShopMenu : VariantMenu<UpgradeShopMenu>
             for (int i = 0; i <= upgradeMaxCount; i++)
             {
                 icons[i].gameObject.SetActive(true);
-                if (i <= TiersCount)
+                if (i <= curTier)
                 {
                     icons[i].sprite = _boughtIcon;
                 }
@@ -218,10 +218,10 @@ public class UpgradeShopMenu : VariantMenu<UpgradeShopMenu>
     {
         if (_selectedIndex != -1)
         {
-            int TiersCount = (int) _allUpgrades[_selectedIndex].Item1.Count;
+            int curTier = (int) _allUpgrades[_selectedIndex].Item1.Count;
             var iconOld = _upgradeSelectables[_selectedIndex];
 
-            if (TiersCount + 1 == _allUpgrades[_selectedIndex].Item2.TiersCount)
+            if (curTier + 1 == _allUpgrades[_selectedIndex].Item2.TiersCount)
             {
                 iconOld.SetVisuals(UpgradeButtonUI.UpgradeState.Finished);
             }
@@ -248,13 +248,13 @@ public class UpgradeShopMenu : VariantMenu<UpgradeShopMenu>
 
     public void UpdateDescription(int index, bool nextTier = false)
     {
-        int TiersCount = (int) _allUpgrades[index].Item1.Count;
-        if (nextTier) TiersCount += 1;
+        int curTier = (int) _allUpgrades[index].Item1.Count;
+        if (nextTier) curTier += 1;
         var curUpgrade = _allUpgrades[index].Item2;
 
-        if (TiersCount >= curUpgrade.TiersCount) return;
+        if (curTier >= curUpgrade.TiersCount) return;
         
-        UpdateInfoImage(curUpgrade, TiersCount);
+        UpdateInfoImage(curUpgrade, curTier);
 
         if (nextTier)
         {
@@ -273,9 +273,9 @@ public class UpgradeShopMenu : VariantMenu<UpgradeShopMenu>
             {
                 _infoViews[i].gameObject.SetActive(true);
                 _infoViews[i].Description.text = Localization.LocalizationManager.I.GetString(curUpgrade.Descriptions[i]) + ":";
-                _infoViews[i].DescValue.text = curUpgrade[TiersCount][i].ToString();
+                _infoViews[i].DescValue.text = curUpgrade[curTier][i].ToString();
 
-                if (nextTier && curUpgrade[TiersCount][i] != curUpgrade[TiersCount-1][i])
+                if (nextTier && curUpgrade[curTier][i] != curUpgrade[curTier-1][i])
                 {
                     _infoViews[i].DescValue.color = _upgradeColor;
                     _infoViews[i].DescValue.transform.DORewind(true);

@@ -83,9 +83,9 @@ using UnityEngine.UI;
             _levelIndex = levelIndex;
 
             var levelData = _profile.LevelScoreDataCollection.FirstOrDefault(ld => ld.Restaurant == restaurantIndex && ld.Level == levelIndex);
-            var result = levelData.Stars == -1; 
+            var levelNotPlayed = levelData.Stars == -1; 
 
-            if (Menu<GameplayMenu>.I != null || result || levelData.TutorialCompleted || saveData.Value == 0 || _sections == null || _curSection == _sections.Count)
+            if (Menu<GameplayMenu>.I != null || levelNotPlayed || levelData.TutorialCompleted || saveData.Value == 0 || _sections == null || _curSection == _sections.Count)
             {
                 DisableTutorialElements();
                 return;

@@ -274,12 +274,12 @@ public class TutorialManager : MonoBehaviour
         if (section.TextPosition == TextPositionTutorial.TOP)
         {
             StartCoroutine(_tutorialInfoTop.SetEffect(FadeEffect.Direction.FadeIn));
-            _infoTextTop.text = section.TutorialKey;
+            _infoTextTop.text = section.TutorialText;
         }
         else
         {
             StartCoroutine(_tutorialInfoBot.SetEffect(FadeEffect.Direction.FadeIn));
-            _infoTextBot.text = section.TutorialKey;
+            _infoTextBot.text = section.TutorialText;
         }
     }
 

@@ -21,7 +21,7 @@ public class TutorialSection
     [SerializeField] private bool _onCanvas;
     [SerializeField] private bool _waitForCancel;
 
-    public string TutorialKey => SceneSingleton<LocalizationManager>.I.GetString(_tutorialKey).Replace("\\n", "\n"); 
+    public string TutorialText => SceneSingleton<LocalizationManager>.I.GetString(_tutorialKey).Replace("\\n", "\n"); 
     public TextPositionTutorial TextPosition => _tutorialTextPosition;
     public KitchenObjectChannel KitchenObjectReference => _kitchenObjectReference;
     public int ObjectIndex => _index;

@@ -60,7 +60,7 @@ public class CookingMachinery : MachineryController
 
         if (IsProcessableFoodInOrders(in foodName))
         {
-            var _temp = CookingFoodInfo;
+            var previousFood = CookingFoodInfo;
 
             CookingFoodInfo = SceneSingleton<PlayerSlots>.I[index];
             CookingFoodInfo.FoodName = foodName;
@@ -71,7 +71,7 @@ public class CookingMachinery : MachineryController
             CookingView.SetView(null);
             _foodProgressView.Toggle(true);
             _foodProgressView.Init(CookingFoodInfo.FoodName, false);
-            base.PassFood(_temp);
+            base.PassFood(previousFood);
             return;
         }
 

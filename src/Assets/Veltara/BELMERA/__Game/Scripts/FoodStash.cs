@@ -8,22 +8,22 @@ public class FoodStash : Container
 
     [SerializeField] string _machineryType;
 
-    FoodInfo _foodName;
+    FoodInfo _food;
     public bool FoodStashed { get; private set; } = false;
     FoodView _graphics;
 
     private void TakeFromStash()
     {
-        _foodName = null;
+        _food = null;
         FoodStashed = false;
         _graphics.SetView(null);
     }
 
-    public void FillStash(in FoodInfo cookingFoodName)
+    public void FillStash(in FoodInfo food)
     {
-        _foodName = cookingFoodName;
+        _food = food;
         FoodStashed = true;
-        _graphics.SetView(_foodName.FoodName);
+        _graphics.SetView(_food.FoodName);
     }
 
     protected override void Awake()
@@ -45,7 +45,7 @@ public class FoodStash : Container
         //stash -> hand
         if (FoodStashed && !SceneSingleton<PlayerSlots>.I.Full)
         {
-            PassFood(_foodName);
+            PassFood(_food);
             TakeFromStash();
         }
         //hand -> stash
