@@ -35,16 +35,15 @@ public class StartupManager : MonoBehaviour
 
     private void UpdateCursor(bool toggle)
     {
-        var hotSpot = _hotSpot;
         var cursorMode = CursorMode.ForceSoftware;
         
         if (toggle)
         {
-            Cursor.SetCursor(_cursorTexture, hotSpot, cursorMode);
+            Cursor.SetCursor(_cursorTexture, _hotSpot, cursorMode);
         }
         else
         {
-            Cursor.SetCursor(null, hotSpot, cursorMode);
+            Cursor.SetCursor(null, _hotSpot, cursorMode);
         }
     }
 

@@ -50,7 +50,7 @@ public class LevelManager : ScriptableObject
         {
             return;
         }
-        var sceneInScopeIndex = int.Parse((_levelConfig.name.Split(' ').Last()).ToString());
+        var sceneInScopeIndex = int.Parse(_levelConfig.name.Split(' ').Last());
         OnLevelSceneUnloaded?.Invoke(_restaurantIndex - 1, sceneInScopeIndex - 1);
     }
     private void OnDisable()

@@ -33,7 +33,7 @@ public abstract class Ability : MonoBehaviour
 
     private void EnableSelf(BaseLevelConfig config)
     {
-        int configNumber = int.Parse(config.name.Split(' ').Last().ToString());
+        int configNumber = int.Parse(config.name.Split(' ').Last());
         int curRestaruant = (int)ProfileManager.GetDataFromActiveProfile("current_restaurant");
         if (_levelRequirement > configNumber && curRestaruant == 0)
         {

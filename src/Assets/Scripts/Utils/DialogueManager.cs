@@ -56,8 +56,6 @@ public class DialogueManager : MonoBehaviour
 
     private void ShowCloud(string textKey)
     {
-        var scale = _curDialogueCloud.transform.localScale;
-
         _curDialogueCloud.SetActive(true);
 
         _curDialogueCloud.GetComponentInChildren<TextMeshProUGUI>().text = SceneSingleton<Belmera.Common.Localization.LocalizationManager>.I.GetString(textKey);

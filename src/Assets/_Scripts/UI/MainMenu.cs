@@ -35,8 +35,7 @@ public class MainMenu : SimpleMenu<MainMenu>
     public void OpenExitPromptMenu()
     {
         StartCoroutine(Menu<PromptMenu>.OpenAnimated());
-        string txt = SceneSingleton<Belmera.Common.Localization.LocalizationManager>.I.GetString(_exitPromptKey);
-        Menu<PromptMenu>.I.SetPromptText(in txt);
+        Menu<PromptMenu>.I.SetPromptText(SceneSingleton<Belmera.Common.Localization.LocalizationManager>.I.GetString(_exitPromptKey));
         Menu<PromptMenu>.I.SetAction(CloseGame);
     }
 

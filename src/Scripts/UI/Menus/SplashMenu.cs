@@ -63,7 +63,7 @@ public class SplashMenu : SimpleMenu<SplashMenu>
             using var localFile = new WWW("file://" + Path.Combine(Application.streamingAssetsPath, "Splash/" + item.ImageName));
             yield return localFile;
             var t = localFile.texture;
-            item.Image = Sprite.Create(t as Texture2D, new Rect(0, 0, t.width, t.height), Vector2.zero);
+            item.Image = Sprite.Create(t, new Rect(0, 0, t.width, t.height), Vector2.zero);
         }
 
         yield return ShowNextSplash();

@@ -81,7 +81,6 @@ public class MoveState : IState
 
             _anim.SetFloat(HASH_SPEED, 1f);
             float step = _controller.Movement.MovementSpeed * Time.fixedDeltaTime;
-            float t = 0;
             Vector2 target = (Vector2)_transform.position + _velocity.Value;
 
             while (Vector2.Distance(_transform.position, target) >= 0.01f)
@@ -91,7 +90,6 @@ public class MoveState : IState
                     shouldStop = true;
                     break;
                 }
-                t += step;
 
                 _transform.position = Vector2.MoveTowards(
                     _transform.position,

@@ -77,8 +77,7 @@ public class CookingMachinery : MachineryController
 
         if (!SceneSingleton<PlayerSlots>.I.Full)
         {
-            var _temp = CookingFoodInfo;
-            base.PassFood(_temp);
+            base.PassFood(CookingFoodInfo);
             CookingFoodInfo = null;
 
             CookingView.SetView(null);
@@ -169,7 +168,7 @@ public class CookingMachinery : MachineryController
         base.InitPersistentData();
 
         var currentRestaurant = ProfileManager.GetDataFromActiveProfile("current_restaurant");
-        currentRestaurant = currentRestaurant == null ? (float?)null : currentRestaurant.GetValueOrDefault() + 1;
+        currentRestaurant += 1;
 
         var key = _machineryType == "man" ?  (typeof(CookingMachinery).ToString() + "_" + _machineryType + "_cookingTime_numOfStashes_numOfInstances_" + currentRestaurant) :
                                                     typeof(CookingMachinery).ToString() + "_" + _machineryType + "_cookingTime_numOfStashes_numOfInstances";

@@ -93,7 +93,7 @@ public class FoodStash : Container
 
     private void OnDestroy()
     {
-        (_allStashes as List<FoodStash>).Clear();
+        _allStashes.Clear();
     }
 
     private void OnDisable()
