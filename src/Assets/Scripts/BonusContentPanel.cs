@@ -22,7 +22,7 @@ public class BonusContentPanel : MonoBehaviour
         var curRestaurant = ProfileManager.GetDataFromActiveProfile("current_restaurant");
         var avaibleRestaurants = ProfileManager.GetDataFromActiveProfile("available_restaurants");
 
-        if (curRestaurant == 3 && avaibleRestaurants < 4)
+        if (curRestaurant == 3 && avaibleRestaurants < GameConstants.MAX_RESTAURANT)
         {
             _header.text = SceneSingleton<LocalizationManager>.I.GetString(_headerKey) + " " + _lockIconTag;
             this.gameObject.SetActive(true);

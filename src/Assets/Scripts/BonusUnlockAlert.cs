@@ -29,7 +29,7 @@ public class BonusUnlockAlert : MonoBehaviour, IPointerDownHandler
         var avaibleRestaurants = ProfileManager.GetDataFromActiveProfile("available_restaurants");
         var bonusContentVisible = ProfileManager.GetDataFromActiveProfile("BonusContent");
 
-        if (curRestaurant == 3 && avaibleRestaurants >= 4 && !bonusContentVisible.HasValue)
+        if (curRestaurant == 3 && avaibleRestaurants >= GameConstants.MAX_RESTAURANT && !bonusContentVisible.HasValue)
         {
             _blocker.alpha = 1f;
             _blocker.interactable = true;

@@ -77,9 +77,9 @@ public class StartupManager : MonoBehaviour
 
     private void InitLevelData()
     {
-        for (var c = 0; c < 4; c++)
+        for (var c = 0; c < GameConstants.MAX_RESTAURANT; c++)
         {
-            for (var i = 0; i < 12; i++)
+            for (var i = 0; i < GameConstants.MAX_LEVEL; i++)
             {
                 ProfileManager.SaveLevelDataToActiveProfile(c, i, -1);
             }

@@ -114,12 +114,12 @@ public class GameManager : SceneSingleton<GameManager>
 
             float availabeRest = ProfileManager.GetDataFromActiveProfile("available_restaurants").Value;
 
-            if (((restaurantIndex - 1) * 12) + levelIndex == currLevel + 1)
+            if (((restaurantIndex - 1) * GameConstants.MAX_LEVEL) + levelIndex == currLevel + 1)
             {
                 ProfileManager.SaveDataToActiveProfile("current_level", currLevel.Value + 1);
             }
 
-            if (levelIndex == 12 
+            if (levelIndex == GameConstants.MAX_LEVEL 
                 && availabeRest == restaurantIndex /* This last one may be good to check if the player is playing in order.*/)
             {
                 ProfileManager.SaveDataToActiveProfile("available_restaurants", availabeRest + 1);

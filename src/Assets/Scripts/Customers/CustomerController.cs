@@ -318,7 +318,7 @@ public class CustomerController : MonoBehaviour
     private void InitPersistentData()
     {
         float? restIndex = ProfileManager.GetDataFromActiveProfile("current_restaurant");
-        float? restVisualIndex = restIndex % 4;
+        float? restVisualIndex = restIndex % GameConstants.MAX_RESTAURANT;
         string tableInteriorKey = "Interior_Tables_bonusTip_" + (restVisualIndex + 1);
 
         var (upgradeTier, _,  quantity) = GameManager.I.RestaurantUpgradeTable.GetUpgradeTier(tableInteriorKey);

@@ -98,16 +98,16 @@ public class LevelSelectMenu : VariantMenu<LevelSelectMenu>
         }
 
         int curLevel = (int)ProfileManager.GetDataFromActiveProfile("current_level")!;
-        int minCurRestLevels = 12 * restIndex;
-        int maxCurRestLevels = 12 * (restIndex + 1);
+        int minCurRestLevels = GameConstants.MAX_LEVEL * restIndex;
+        int maxCurRestLevels = GameConstants.MAX_LEVEL * (restIndex + 1);
 
         if (curLevel >= minCurRestLevels && curLevel < maxCurRestLevels)
         {
             if (restIndex < availableRestaurants)
             {
-                if (restInfo[curLevel % 12].Stars == -1)
+                if (restInfo[curLevel % GameConstants.MAX_LEVEL].Stars == -1)
                 {
-                    buttons[curLevel % 12].Enable(true, -1);
+                    buttons[curLevel % GameConstants.MAX_LEVEL].Enable(true, -1);
                 }
             }
         }

@@ -50,7 +50,7 @@ public class RestaurantSelectMenu : SimpleMenu<RestaurantSelectMenu>
         CheckUpgradeShopAvailability();
 
         int index = (int)ProfileManager.GetDataFromActiveProfile("available_restaurants");
-        if(index > 4) { index = 4; }
+        if(index > GameConstants.MAX_RESTAURANT) { index = GameConstants.MAX_RESTAURANT; }
 
         _index = (int)ProfileManager.GetDataFromActiveProfile("current_restaurant") % index;
         ProfileManager.SaveDataToActiveProfile("current_restaurant", _index);

@@ -114,7 +114,7 @@ public class UpgradeShopMenu : VariantMenu<UpgradeShopMenu>
     
     private void UpdateUpgradeInfoView(int index)
     {
-        int curLevel = (int) ProfileManager.GetDataFromActiveProfile("current_level") % 12;
+        int curLevel = (int) ProfileManager.GetDataFromActiveProfile("current_level") % GameConstants.MAX_LEVEL;
         int restaurantIndex = (int) ProfileManager.GetDataFromActiveProfile("current_restaurant");
         int restaurantCount = (int) ProfileManager.GetDataFromActiveProfile("available_restaurants");
 
@@ -302,7 +302,7 @@ public class UpgradeShopMenu : VariantMenu<UpgradeShopMenu>
     public void PurchaseSelected()
     {
         int curTier = (int) _allUpgrades[_selectedIndex].Item1.Count;
-        int curLevel = ((int) ProfileManager.GetDataFromActiveProfile("current_level")) % 12;
+        int curLevel = ((int) ProfileManager.GetDataFromActiveProfile("current_level")) % GameConstants.MAX_LEVEL;
 
         bool NotMaxedOut() => (curTier + 1 < _allUpgrades[_selectedIndex].Item2.TiersCount);
 
