@@ -42,8 +42,8 @@ public class WalkableArea : MonoBehaviour
 
         bool isVertical = closestStart.x.EpsEquals(closestEnd.x, 0.3f) && float.IsInfinity(k);
         bool isAlongTopOrBottom = closestStart.y.EpsEquals(closestEnd.y, 0.1f) && (Mathf.Abs(_top.y - k * _top.x - b).EpsEquals(0.2f) ||
-                                                                      Mathf.Abs(_bottom.y - k * _bottom.x - b)
-                                                                          .EpsEquals(0.2f));
+                                                                                   Mathf.Abs(_bottom.y - k * _bottom.x - b)
+                                                                                       .EpsEquals(0.2f));
         if (Vector2.Distance(closestStart, closestEnd).EpsEquals(0.1f) || isAlongTopOrBottom || isVertical)
         {
             result.Add(closestStart);
